@@ -18,6 +18,11 @@ namespace AnalyzerAPIWrapper
         OSFP_ANA = 3,
         SFP_DD_ANA = 4,
         NA = 5,
+        QS_Classic = 6,
+        QUALLAB = 7,
+        QUALLAB_TCP = 8,
+        XGSENSE_TCP = 9,
+        ML4099 = 10,
     }
 
     //!--- I2C Bus modes ---

@@ -3,8 +3,6 @@ using System.Windows.Controls;
 
 namespace RalvaRio
 {
-    public delegate void ExitInResetDialog(bool isPowered);
-
     public partial class InResetHandle : UserControl
     {
         private AnalyzerAPIWrapper.AnalyzerWrapper wrapper;

@@ -18,7 +18,6 @@ using System.Data.OleDb;
 using SciChart.Charting.Visuals;
 using SciChart.Charting.ChartModifiers;
 using SciChart.Charting.Visuals.Axes;
-using SciChart.Charting.Themes;
 using SciChart.Data.Model;
 using SciChart.Charting.Model.DataSeries;
 using SciChart.Charting;
@@ -51,7 +50,7 @@ namespace RalvaRio
                 case 0:
                     // QSFP
                     wrapper = null;
-                    wrapper = new WrapperQSFP(AnalyzerType.QSFP);
+                    wrapper = new WrapperQSFP(AnalyzerType.QSFP_ANA);
                     // Reallocating enableMonitor clears every monitor flag. This happens only
                     // after initialization, and only when the new wrapper reports a different
                     // device count.
@@ -147,7 +146,7 @@ namespace RalvaRio
                 case 1:
                     // QDD    
                     wrapper = null;
-                    wrapper = new WrapperQDD(AnalyzerType.QDD);
+                    wrapper = new WrapperQDD(AnalyzerType.QDD_ANA);
                     if (initialized2 && deviceCount != wrapper.GetDeviceCount())
                     {
                         deviceCount = wrapper.GetDeviceCount();
@@ -215,7 +214,7 @@ namespace RalvaRio
                 case 2:
                     // SFP    
                     wrapper = null;
-                    wrapper = new WrapperSFP(AnalyzerType.SFP);
+                    wrapper = new WrapperSFP(AnalyzerType.SFP_ANA);
                     if (initialized2 && deviceCount != wrapper.GetDeviceCount())
                     {
                         deviceCount = wrapper.GetDeviceCount();
@@ -272,7 +271,7 @@ namespace RalvaRio
                 case 3:
                     // OSFP   
                     wrapper = null;
-                    wrapper = new WrapperOSFP(AnalyzerType.OSFP);
+                    wrapper = new WrapperOSFP(AnalyzerType.OSFP_ANA);
                     if (initialized2 && deviceCount != wrapper.GetDeviceCount())
                     {
                         deviceCount = wrapper.GetDeviceCount();
@@ -343,7 +342,7 @@ namespace RalvaRio
                 case 4:
                     // SFP-DD    
                     wrapper = null;
-                    wrapper = new WrapperSFPDD(AnalyzerType.SFPDD);
+                    wrapper = new WrapperSFPDD(AnalyzerType.SFP_DD_ANA);
                     if (initialized2 && deviceCount != wrapper.GetDeviceCount())
                     {
                         deviceCount = wrapper.GetDeviceCount();
@@ -512,7 +511,7 @@ namespace RalvaRio
                 SFF8024ID = loc_banks[0];
 
                 //Check CMIS standards, at least QDD v3.0 (ID>=48), QSFP v4.0 (ID>=64) , OSFP v3.0 (ID>=48)
-                if (wrapper.type == AnalyzerType.QDD && SFF8024ID < 48)
+                if (wrapper.type == AnalyzerType.QDD_ANA && SFF8024ID < 48)
                 {
                     MessageBox.Show("The plugged QDD transceiver is not CMIS 3.0+ compliant. The test can not be continued.", "CMIS Compliance",
                         MessageBoxButton.OK, MessageBoxImage.Exclamation);
@@ -523,7 +522,7 @@ namespace RalvaRio
                     l_stateMachine.Visibility = Visibility.Visible;
                     return;
                 }
-                if (wrapper.type == AnalyzerType.QSFP && SFF8024ID < 64)
+                if (wrapper.type == AnalyzerType.QSFP_ANA && SFF8024ID < 64)
                 {
                     MessageBox.Show("The plugged QSFP transceiver is not CMIS 4.0+ compliant. The test can not be continued.", "CMIS Compliance",
                        MessageBoxButton.OK, MessageBoxImage.Exclamation);
@@ -536,7 +535,7 @@ namespace RalvaRio
                 }
                 // The OSFP branch restores the SIG_OSFP lines, because those are the ones that
                 // were switched to driver mode for OSFP.
-                if (wrapper.type == AnalyzerType.OSFP && SFF8024ID < 48)
+                if (wrapper.type == AnalyzerType.OSFP_ANA && SFF8024ID < 48)
                 {
                     MessageBox.Show("The plugged OSFP transceiver is not CMIS 3.0+ compliant. The test can not be continued.", "CMIS Compliance",
                         MessageBoxButton.OK, MessageBoxImage.Exclamation);
@@ -610,13 +609,13 @@ namespace RalvaRio
             // bus direction codes.
             wrapper.I2C_Bus_Direction((byte)AnalyzerState);
 
-            if (wrapper.type == AnalyzerAPIWrapper.AnalyzerType.QDD || wrapper.type == AnalyzerAPIWrapper.AnalyzerType.QSFP)
+            if (wrapper.type == AnalyzerAPIWrapper.AnalyzerType.QDD_ANA || wrapper.type == AnalyzerAPIWrapper.AnalyzerType.QSFP_ANA)
             {
                 wrapper.Sig_Mode((byte)SIG.LowPwr, initLowPwrSMode);
                 wrapper.Sig_Mode((byte)SIG.ResetL, initResetSMode);
                 wrapper.Sig_Mode((byte)SIG.ModSelL, initModSelLMode);
             }
-            if (wrapper.type == AnalyzerAPIWrapper.AnalyzerType.OSFP)
+            if (wrapper.type == AnalyzerAPIWrapper.AnalyzerType.OSFP_ANA)
             {
                 wrapper.Sig_Mode((byte)SIG_OSFP.LowPwr, initLowPwrSMode);
                 wrapper.Sig_Mode((byte)SIG_OSFP.ResetL, initResetSMode);
@@ -655,13 +654,13 @@ namespace RalvaRio
 
             wrapper.I2C_Bus_Direction(initI2Cmode);
 
-            if (wrapper.type == AnalyzerAPIWrapper.AnalyzerType.QDD || wrapper.type == AnalyzerAPIWrapper.AnalyzerType.QSFP)
+            if (wrapper.type == AnalyzerAPIWrapper.AnalyzerType.QDD_ANA || wrapper.type == AnalyzerAPIWrapper.AnalyzerType.QSFP_ANA)
             {
                 wrapper.Sig_Mode((byte)SIG.LowPwr, initLowPwrSMode);
                 wrapper.Sig_Mode((byte)SIG.ResetL, initResetSMode);
                 wrapper.Sig_Mode((byte)SIG.ModSelL, initModSelLMode);
             }
-            if (wrapper.type == AnalyzerAPIWrapper.AnalyzerType.OSFP)
+            if (wrapper.type == AnalyzerAPIWrapper.AnalyzerType.OSFP_ANA)
             {
                 wrapper.Sig_Mode((byte)SIG_OSFP.LowPwr, initLowPwrSMode);
                 wrapper.Sig_Mode((byte)SIG_OSFP.ResetL, initResetSMode);
@@ -698,13 +697,13 @@ namespace RalvaRio
             if (wrapper.isConnected)
             {
                 wrapper.I2C_Bus_Direction(initI2Cmode);
-                if (wrapper.type == AnalyzerAPIWrapper.AnalyzerType.QDD || wrapper.type == AnalyzerAPIWrapper.AnalyzerType.QSFP)
+                if (wrapper.type == AnalyzerAPIWrapper.AnalyzerType.QDD_ANA || wrapper.type == AnalyzerAPIWrapper.AnalyzerType.QSFP_ANA)
                 {
                     wrapper.Sig_Mode((byte)SIG.LowPwr, initLowPwrSMode);
                     wrapper.Sig_Mode((byte)SIG.ResetL, initResetSMode);
                     wrapper.Sig_Mode((byte)SIG.ModSelL, initModSelLMode);
                 }
-                if (wrapper.type == AnalyzerAPIWrapper.AnalyzerType.OSFP)
+                if (wrapper.type == AnalyzerAPIWrapper.AnalyzerType.OSFP_ANA)
                 {
                     wrapper.Sig_Mode((byte)SIG_OSFP.LowPwr, initLowPwrSMode);
                     wrapper.Sig_Mode((byte)SIG_OSFP.ResetL, initResetSMode);

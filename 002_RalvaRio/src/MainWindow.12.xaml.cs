@@ -8,7 +8,6 @@ using System.Timers;
 using System.Windows.Threading;
 using System.IO.Ports;
 using SciChart.Charting;
-using Assy;
 
 namespace RalvaRio
 {
@@ -46,7 +45,7 @@ namespace RalvaRio
                     case "s_RSTn":
                         wrapper.Sig_Drive(0, val);
                         break;
-                    case "s_INT":
+                    case "s_INTL":
                         wrapper.Sig_Drive(1, val);
                         break;
                     case "s_LPWn":

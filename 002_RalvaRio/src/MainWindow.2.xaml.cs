@@ -11,7 +11,6 @@ namespace RalvaRio
     using Microsoft.Win32;
     
     using SciChart.Charting.ChartModifiers;
-    using SciChart.Charting.Model.ChartSeries;
     using SciChart.Charting.Visuals.RenderableSeries;
     using SciChart.Charting.Visuals.Axes;
     using SciChart.Charting.Visuals;
@@ -19,8 +18,6 @@ namespace RalvaRio
 
     public partial class MainWindow : Window, INotifyPropertyChanged
     {
-        DataGridView msaGrid;
-        System.Data.DataTable msaTable;
         /// <summary>
         /// Writes a label into column 4 of each row, where the row index is the register address.
         /// msaTable needs at least five columns and at least 631 rows, because the highest row

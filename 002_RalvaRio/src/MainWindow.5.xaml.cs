@@ -16,7 +16,6 @@ using System.IO;
 using System.IO.Ports;
 using System.Drawing.Imaging;
 using Microsoft.Win32;
-using AnalyzerAPISharp;
 
 namespace RalvaRio
 {

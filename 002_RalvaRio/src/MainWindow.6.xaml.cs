@@ -159,7 +159,7 @@ namespace RalvaRio
             {
                 if (devId == 0 || devId == 1 || devId == 3 || devId == 4)
                 {
-                    if (cb_i2c.SelectedIndex == (int)ANALYZERSTATE.MASTER)
+                    if (cb_i2c.SelectedIndex == (int)ANALYZERSTATE.INITIATOR)
                     {
                         // Writes MemPage to byte 127 of device 0xA0 before the read, so that the
                         // read hits the selected page. Swapping the two calls would read the
@@ -178,7 +178,7 @@ namespace RalvaRio
                         tb_SingleByteMEmoryContentbinary.Text = hex2binary(tb_SingleByteHexadecimal.Text).PadLeft(8, Convert.ToChar("0"));
                         StringIntoValue(tb_SingleByteHexadecimal.Text);
                     }
-                    else if (cb_i2c.SelectedIndex == (int)ANALYZERSTATE.SLAVE)
+                    else if (cb_i2c.SelectedIndex == (int)ANALYZERSTATE.TARGET)
                     {
                         // The slave calls take address, data, device, while the master calls take
                         // device, address, data.
@@ -222,12 +222,12 @@ namespace RalvaRio
                     dta = Convert.ToByte(Convert.ToUInt32(tb_SingleByteHexadecimal.Text.Substring(0, 2), 16));
                     if (devId == 0 || devId == 1 || devId == 3 || devId == 4)
                     {
-                        if (cb_i2c.SelectedIndex == (int)ANALYZERSTATE.MASTER)
+                        if (cb_i2c.SelectedIndex == (int)ANALYZERSTATE.INITIATOR)
                         {
                             wrapper.I2C_Master_Write(0xA0, 127, MemPage);
                             wrapper.I2C_Master_Write(0xA0, adr, dta);
                         }
-                        else if (cb_i2c.SelectedIndex == (int)ANALYZERSTATE.SLAVE)
+                        else if (cb_i2c.SelectedIndex == (int)ANALYZERSTATE.TARGET)
                         {
                             wrapper.I2C_Slave_EEPROM_Write(0x7F, MemPage, 0xA0);
                             wrapper.I2C_Slave_EEPROM_Write(adr, dta, 0xA0);
@@ -284,14 +284,14 @@ namespace RalvaRio
                         adr_cur = (address + i) % 256;
                         if (devId == 0 || devId == 1 || devId == 3)
                         {
-                            if (cb_i2c.SelectedIndex == (int)ANALYZERSTATE.MASTER)
+                            if (cb_i2c.SelectedIndex == (int)ANALYZERSTATE.INITIATOR)
                             {
                                 // The page select is sent again before every byte of the range,
                                 // not once per range.
                                 wrapper.I2C_Master_Write(0xA0, 127, MemPage);
                                 wrapper.I2C_Master_Read(0xA0, Convert.ToByte(adr_cur), ref bytearray);
                             }
-                            else if (cb_i2c.SelectedIndex == (int)ANALYZERSTATE.SLAVE)
+                            else if (cb_i2c.SelectedIndex == (int)ANALYZERSTATE.TARGET)
                             {
                                 wrapper.I2C_Slave_EEPROM_Write(0x7F, MemPage, 0xA0);
                                 wrapper.I2C_Slave_EEPROM_Read(Convert.ToByte(adr_cur), ref bytearray, 0xA0);
@@ -364,12 +364,6 @@ namespace RalvaRio
             streamwriter.Close();
         }
 
-        public enum ANALYZERSTATE
-        {
-            SLAVE = 0,
-            MASTER = 1,
-        }
-
         private void TabControl_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             // SelectionChanged also fires while the window is being built, before any bus access
@@ -440,7 +434,7 @@ namespace RalvaRio
 
                 // Device id 2 in slave mode uses its own page list. All other cases use
                 // combo_pages.
-                if (cb_i2c.SelectedIndex == (int)ANALYZERSTATE.SLAVE && devId == 2)
+                if (cb_i2c.SelectedIndex == (int)ANALYZERSTATE.TARGET && devId == 2)
                 {
                     combo_pagesSlave.Visibility = Visibility.Visible;
                     combo_pages.Visibility = Visibility.Collapsed;

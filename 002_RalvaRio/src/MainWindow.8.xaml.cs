@@ -9,7 +9,6 @@ using System.Windows.Media.Media3D;
 using System.Data.OleDb;
 using RalvaRio;
 using System.Windows.Threading;
-using AnalyserAPISharp;
 using System.Windows.Resources;
 using System.Drawing;
 

@@ -25,7 +25,6 @@ namespace RalvaRio
         private AnalyzerAPIWrapper.AnalyzerWrapper wrapper;
 
         private bool isConnected = false;
-        public enum ANALYZERSTATE { BYPASS, INITIATOR, TARGET };
 
         public ANALYZERSTATE AnalyzerState
         {

@@ -591,8 +591,8 @@ namespace RalvaRio
 
                 bool success = false;
                 // Classic analyzers drive reset on signal 0; other analyzers use
-                // ModuleSignals.ResetL.
-                success = wrapper.Sig_Drive(wrapper.type == AnalyzerType.QS_Classic ? ClassicResetSignal : (byte)ModuleSignals.ResetL, (byte)ResetL.Assert);
+                // SIG.ResetL.
+                success = wrapper.Sig_Drive(wrapper.type == AnalyzerType.QS_Classic ? ClassicResetSignal : (byte)SIG.ResetL, (byte)ResetL.Assert);
                 if(success)
                 {
                     timer = Stopwatch.StartNew();
@@ -627,7 +627,7 @@ namespace RalvaRio
                     // first. This runs on the UI thread so the worker sees the new LowPowerSignal.
                     if (preResetPowerMode == ModuleState.MODULEREADY)
                     {
-                        bool success = this.wrapper.Sig_Drive((byte)ModuleSignals.LP_Mode, (byte)LPMode.Assert);
+                        bool success = this.wrapper.Sig_Drive((byte)SIG.LowPwr, (byte)LPMode.Assert);
                         LowPowerSignal = (bool)success;
                     }
                 }
@@ -670,12 +670,12 @@ namespace RalvaRio
                                 {
                                     // Classic analyzers drive LPMode with the opposite level from
                                     // the others, so this call runs only for them.
-                                    success = this.wrapper.Sig_Drive((byte)ModuleSignals.LP_Mode, (byte)LPMode.Deassert);
+                                    success = this.wrapper.Sig_Drive((byte)SIG.LowPwr, (byte)LPMode.Deassert);
                                 }
                             }
                             // This result replaces any earlier one, so only the reset release
                             // decides whether polling starts.
-                            success = this.wrapper.Sig_Drive(wrapper.type == AnalyzerType.QS_Classic ? ClassicResetSignal : (byte)ModuleSignals.ResetL, (byte)ResetL.Deassert);
+                            success = this.wrapper.Sig_Drive(wrapper.type == AnalyzerType.QS_Classic ? ClassicResetSignal : (byte)SIG.ResetL, (byte)ResetL.Deassert);
                             asynchW.ReportProgress(success?0:-1, ModuleState.ResetS);
                             asynchW.ReportProgress(0, ModuleState.MGMTINIT);
                             this.preFaultState = ModuleState.MGMTINIT;
@@ -686,7 +686,7 @@ namespace RalvaRio
                         {
                             // Classic analyzers take Deassert for low power and other analyzers
                             // take Assert. The same inversion is used at line 722.
-                            success = this.wrapper.Sig_Drive((byte)ModuleSignals.LP_Mode, (byte)(wrapper.type == AnalyzerType.QS_Classic ? LPMode.Deassert: LPMode.Assert));
+                            success = this.wrapper.Sig_Drive((byte)SIG.LowPwr, (byte)(wrapper.type == AnalyzerType.QS_Classic ? LPMode.Deassert: LPMode.Assert));
                             asynchW.ReportProgress(success?1:-1, ModuleState.LowPowerPinUpdate);
                             asynchW.ReportProgress(0, ModuleState.MODULEPWRDN);
                             this.preFaultState = ModuleState.MODULEPWRDN;
@@ -731,7 +731,7 @@ namespace RalvaRio
                     // LowPowerSignal stays true when that drive fails.
                     if (preResetPowerMode == ModuleState.MODULELOWPWR)
                     {
-                        bool success = this.wrapper.Sig_Drive((byte)ModuleSignals.LP_Mode, (byte)LPMode.Deassert);
+                        bool success = this.wrapper.Sig_Drive((byte)SIG.LowPwr, (byte)LPMode.Deassert);
                         LowPowerSignal = !success;
                     }
                 }
@@ -775,13 +775,13 @@ namespace RalvaRio
 
                                 if (wrapper.type == AnalyzerType.QS_Classic)
                                 {
-                                    success = this.wrapper.Sig_Drive((byte)ModuleSignals.LP_Mode, (byte)LPMode.Assert);
+                                    success = this.wrapper.Sig_Drive((byte)SIG.LowPwr, (byte)LPMode.Assert);
                                 }
                             }
 
                             // This result replaces the Classic LPMode result above, so only the
                             // reset release decides whether polling starts.
-                            success = this.wrapper.Sig_Drive(wrapper.type == AnalyzerType.QS_Classic ? ClassicResetSignal : (byte)ModuleSignals.ResetL, (byte)ResetL.Deassert);
+                            success = this.wrapper.Sig_Drive(wrapper.type == AnalyzerType.QS_Classic ? ClassicResetSignal : (byte)SIG.ResetL, (byte)ResetL.Deassert);
 
                             asynchW.ReportProgress(success?0:-1, ModuleState.ResetS);
                             asynchW.ReportProgress(0, ModuleState.MODULEPWRUP);
@@ -790,7 +790,7 @@ namespace RalvaRio
 
                     case ModuleState.MODULELOWPWR:
                         {
-                            success = this.wrapper.Sig_Drive((byte)ModuleSignals.LP_Mode, (byte)(wrapper.type == AnalyzerType.QS_Classic ? LPMode.Assert : LPMode.Deassert));
+                            success = this.wrapper.Sig_Drive((byte)SIG.LowPwr, (byte)(wrapper.type == AnalyzerType.QS_Classic ? LPMode.Assert : LPMode.Deassert));
                             // Reports 0 on success, which clears LowPowerSignal as high-power mode
                             // requires.
                             asynchW.ReportProgress(success?0:-1, ModuleState.LowPowerPinUpdate);
