@@ -326,19 +326,6 @@ namespace RalvaRio
                 sclList.Add(scl[i]);
             }
 
-            // This loop is a repeat of the one above, so each sample is appended to the shared
-            // lists twice.
-            for (UInt32 i = 0; i < n; i++)
-            {
-                xaxis[i] = i * sampleRate;
-                xaxisList.Add(xaxis[i]);
-
-                sda[i] = tempsda[i] * 3.3 / 4095;
-                sdaList.Add(sda[i]);
-                scl[i] = tempscl[i] * 3.3 / 4095;
-                sclList.Add(scl[i]);
-            }
-
             //Export the waveforms to text files
             var filestreamSCL = new FileStream("i2cSCL.txt", FileMode.OpenOrCreate, FileAccess.Write, FileShare.ReadWrite);
             var filestreamSDA = new FileStream("i2cSDA.txt", FileMode.OpenOrCreate, FileAccess.Write, FileShare.ReadWrite);
@@ -795,7 +782,7 @@ namespace RalvaRio
                             cb_txdisdd.SelectedIndex = signalMode;
                             wrapper.Sig_Mode_Status(13, ref signalMode);
                             cb_txfaultdd_intldd.SelectedIndex = signalMode;
-                            btn_Refresh_Click(null, null);
+                            btn_RefreshSFPDD_Click(null, null);
                         }
                         else
                         {

@@ -282,7 +282,7 @@ namespace RalvaRio
                     {
                         // Keeps adr_cur inside a byte for Convert.ToByte.
                         adr_cur = (address + i) % 256;
-                        if (devId == 0 || devId == 1 || devId == 3)
+                        if (devId == 0 || devId == 1 || devId == 3 || devId == 4)
                         {
                             if (cb_i2c.SelectedIndex == (int)ANALYZERSTATE.INITIATOR)
                             {

@@ -533,9 +533,9 @@ namespace RalvaRio {
                     }
                 }
                 if (combo_pages.SelectedIndex == 1) {
-                    for (int i = 0; i < 256; i += 32) {
-                        // Inside this loop i runs 0, 32, ... 224, so this condition is true only
-                        // at i = 128. At that point page 0 is written to byte 127.
+                    for (int i = 0; i < 256; i++) {
+                        // This condition is true only at i = 128. At that point page 0 is written
+                        // to byte 127.
                         if (i % 128 == 0 && i != 0) {
                             wrapper.I2C_Master_Write(0xA2, (127), (byte)0);
                         }
@@ -546,7 +546,7 @@ namespace RalvaRio {
                     }
                 }
                 if (combo_pages.SelectedIndex == 2) {
-                    for (int i = 0; i < 256; i += 32) {
+                    for (int i = 0; i < 256; i++) {
                         if (i % 128 == 0 && i != 0) {
                             // The same step as above, but with page 1 written to byte 127.
                             wrapper.I2C_Master_Write(0xA2, (127), (byte)1);
@@ -568,7 +568,7 @@ namespace RalvaRio {
                     }
 
 
-                    for (int i = 256; i < 512; i += 32) {
+                    for (int i = 256; i < 512; i++) {
                         if (i % 128 == 0 && i != 0) {
                             wrapper.I2C_Master_Write(0xA2, (127), (byte)0);
                         }
@@ -635,9 +635,7 @@ namespace RalvaRio {
                     }
 
                     for (int i = 256; i < 512; i++) {
-                        // The hex in the label is the row number, not the offset. Row 256 shows
-                        // byte 0 but "(100h)".
-                        msaTable.Rows[i][0] = "S.A. A2 Page00" + "  Byte " + (i - 256).ToString() + "  (" + (i).ToString("X2") + "h)";
+                        msaTable.Rows[i][0] = "S.A. A2 Page00" + "  Byte " + (i - 256).ToString() + "  (" + (i - 256).ToString("X2") + "h)";
                     }
 
                     break;
