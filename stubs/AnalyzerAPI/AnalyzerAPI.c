@@ -51,10 +51,11 @@ static uint8_t *cell(mem_t *m, uint8_t off)
     return off < 128 ? &m->lower[off] : &m->upper[m->lower[127]][off - 128];
 }
 
-static int period_of(uint8_t idx, double *p)
+/* Sample period code k = 1..8 gives 0.25 * 2^(k-1) us, kept in *store and returned in *period. */
+static ok8 set_period(double *store, uint8_t idx, double *period)
 {
     if (idx < 1 || idx > 8) return 0;
-    *p = 0.25 * (double)(1 << (idx - 1));
+    *period = *store = 0.25 * (double)(1 << (idx - 1));
     return 1;
 }
 
@@ -109,9 +110,7 @@ API ok8 VCC_Monitor(void *h, uint8_t idx, uint16_t n, uint16_t *data)
 API ok8 VCC_Monitor_Config(void *h, uint8_t idx, double *period)
 {
     DEV(h);
-    if (!period_of(idx, &a->vcc_period)) return 0;
-    *period = a->vcc_period;
-    return 1;
+    return set_period(&a->vcc_period, idx, period);
 }
 
 API ok8 VCC_Monitor_Config_Status(void *h, double *period)
@@ -124,9 +123,7 @@ API ok8 VCC_Monitor_Config_Status(void *h, double *period)
 API ok8 I2C_Monitor_Config(void *h, uint8_t idx, double *period)
 {
     DEV(h);
-    if (!period_of(idx, &a->i2c_period)) return 0;
-    *period = a->i2c_period;
-    return 1;
+    return set_period(&a->i2c_period, idx, period);
 }
 
 API ok8 I2C_Monitor_Config_Status(void *h, double *period)
