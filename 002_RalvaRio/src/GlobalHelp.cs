@@ -6,10 +6,7 @@ namespace RalvaRio
     /// Handlers receive whether power is on when the dialog closes.
     /// </summary>
     public delegate void ExitInResetDialog(bool isPoweredOn);
-}
 
-namespace RalvaRio
-{
     /// <summary>
     /// Signal pins of QSFP and QSFP-DD modules, numbered as the analyzer's signal index.
     /// </summary>
