@@ -864,7 +864,7 @@ namespace RalvaRio
 
             if (saveFileDialog1.ShowDialog() != System.Windows.Forms.DialogResult.OK)
                 return;
-            StreamWriter sr = new System.IO.StreamWriter(new FileStream((saveFileDialog1.FileName.Replace(".csv", "") + ".csv"), FileMode.OpenOrCreate, FileAccess.Write, FileShare.ReadWrite), Encoding.ASCII);
+            StreamWriter sr = new System.IO.StreamWriter(new FileStream((saveFileDialog1.FileName.Replace(".csv", "") + ".csv"), FileMode.Create, FileAccess.Write, FileShare.ReadWrite), Encoding.ASCII);
             // The first line is the timestamp, and the loader skips it together with the next two
             // lines.
             sr.WriteLine(DateTime.Now);
@@ -959,7 +959,7 @@ namespace RalvaRio
             // so they are ignored until the window has loaded.
             if (this.IsLoaded)
             {
-                if (fwInfo.FWDeviceID == 0 || fwInfo.FWDeviceID == 1)
+                if (fwInfo.FWDeviceID == 0 || fwInfo.FWDeviceID == 1 || fwInfo.FWDeviceID == 3 || fwInfo.FWDeviceID == 4)
                 {
                     MemPage = 0x00;
                     tbox_pageNum.Clear();

@@ -26,9 +26,9 @@ namespace RalvaRio
 
         private void rb_UpperPage01_Checked(object sender, RoutedEventArgs e)
         {
-            // Device ids 0 and 1 use the tbox_pageNum controls, and all others the SFP ones. A
+            // Device ids 0, 1, 3 and 4 use the tbox_pageNum controls, and SFP (2) the SFP ones. A
             // fixed page disables custom page entry, and rb_none enables it again.
-            if (fwInfo.FWDeviceID == 0 || fwInfo.FWDeviceID == 1)
+            if (fwInfo.FWDeviceID == 0 || fwInfo.FWDeviceID == 1 || fwInfo.FWDeviceID == 3 || fwInfo.FWDeviceID == 4)
             {
                 MemPage = 1;
                 tbox_pageNum.Clear();
@@ -46,7 +46,7 @@ namespace RalvaRio
 
         private void rb_UpperPage02_Checked(object sender, RoutedEventArgs e)
         {
-            if (fwInfo.FWDeviceID == 0 || fwInfo.FWDeviceID == 1)
+            if (fwInfo.FWDeviceID == 0 || fwInfo.FWDeviceID == 1 || fwInfo.FWDeviceID == 3 || fwInfo.FWDeviceID == 4)
             {
                 MemPage = 2;
                 tbox_pageNum.Clear();
@@ -64,7 +64,7 @@ namespace RalvaRio
 
         private void rb_UpperPage03_Checked(object sender, RoutedEventArgs e)
         {
-            if (fwInfo.FWDeviceID == 0 || fwInfo.FWDeviceID == 1)
+            if (fwInfo.FWDeviceID == 0 || fwInfo.FWDeviceID == 1 || fwInfo.FWDeviceID == 3 || fwInfo.FWDeviceID == 4)
             {
                 MemPage = 3;
                 tbox_pageNum.Clear();
@@ -82,7 +82,7 @@ namespace RalvaRio
 
         private void rb_none_Checked(object sender, RoutedEventArgs e)
         {
-            if (fwInfo.FWDeviceID == 0 || fwInfo.FWDeviceID == 1)
+            if (fwInfo.FWDeviceID == 0 || fwInfo.FWDeviceID == 1 || fwInfo.FWDeviceID == 3 || fwInfo.FWDeviceID == 4)
             {
                 tbox_pageNum.IsEnabled = true;
                 btn_setPageNum.IsEnabled = true;

@@ -55,8 +55,8 @@ namespace RalvaRio {
                 } else if (cb_i2c.SelectedIndex == 0) {
 
                     // This is the same page selection as in master mode: MemPage goes to byte 0x7F
-                    // (127) through the slave EEPROM path.
-                    wrapper.I2C_Slave_EEPROM_Write(0x7F, MemPage, slaveAdd);
+                    // (127) of 0xA2 through the slave EEPROM path.
+                    wrapper.I2C_Slave_EEPROM_Write(0x7F, MemPage, 0xA2);
                     System.Threading.Thread.Sleep(100);
 
                     Data = (Convert.ToByte(Convert.ToInt32(tb_ByteAddressDecimal1.Text)));
@@ -105,7 +105,7 @@ namespace RalvaRio {
                         System.Threading.Thread.Sleep(100);
 
                     } else if (cb_i2c.SelectedIndex == 0) {
-                        wrapper.I2C_Slave_EEPROM_Write(0x7F, MemPage, slaveAdd);
+                        wrapper.I2C_Slave_EEPROM_Write(0x7F, MemPage, 0xA2);
                         System.Threading.Thread.Sleep(100);
                         wrapper.I2C_Slave_EEPROM_Write(Add, Data, slaveAdd);
                         System.Threading.Thread.Sleep(100);
@@ -175,7 +175,7 @@ namespace RalvaRio {
 
                         } else if (cb_i2c.SelectedIndex == 0) {
 
-                            wrapper.I2C_Slave_EEPROM_Write(0x7F, MemPage, slaveAdd);
+                            wrapper.I2C_Slave_EEPROM_Write(0x7F, MemPage, 0xA2);
                             System.Threading.Thread.Sleep(10);
 
                             wrapper.I2C_Slave_EEPROM_Read(Convert.ToByte(Address_int), ref RxData, slaveAdd);
@@ -286,6 +286,9 @@ namespace RalvaRio {
                     }
 
                     if (combo_pages.SelectedIndex == 1) {
+                        // Page 0 is selected through byte 127 of 0xA2 before the page is read.
+                        wrapper.I2C_Master_Write(0xA2, (127), (byte)0);
+                        System.Threading.Thread.Sleep(10);
                         for (int i = 0; i < 256; i += 32) {
                             Data = new byte[32];
                             // For i below 256 this expression yields i itself. Offsets 0 to 127
@@ -304,6 +307,8 @@ namespace RalvaRio {
 
                     if (combo_pages.SelectedIndex == 2) {
 
+                        wrapper.I2C_Master_Write(0xA2, (127), (byte)1);
+                        System.Threading.Thread.Sleep(10);
                         for (int i = 0; i < 256; i += 32) {
                             Data = new byte[32];
                             wrapper.I2C_Master_Read(0xA2, (byte)((i < 128) ? i : (i % 128 + 128)), ref Data);
@@ -558,9 +563,8 @@ namespace RalvaRio {
                 }
                 if (combo_pages.SelectedIndex == 3) {
                     for (int i = 0; i < 256; i++) {
-                        // The first 256 rows go to slaveAdd rather than to a fixed 0xA0 as in the
-                        // refresh.
-                        wrapper.I2C_Master_Write(slaveAdd,
+                        // The first 256 rows go to 0xA0, where the refresh reads them.
+                        wrapper.I2C_Master_Write(0xA0,
                                                 (byte)i,
                                                 byte.Parse(msaTable.Rows[i][1].ToString(),
                                                 System.Globalization.NumberStyles.HexNumber));
