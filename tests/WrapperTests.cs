@@ -81,14 +81,14 @@ namespace AnalyzerAPIWrapper.Tests
         }
 
         [Fact]
-        public void PingAppendsTheDateToAReusedStruct()
+        public void PingKeepsOnlyTheLastDateInAReusedStruct()
         {
             var w = Connected(new WrapperQSFP(AnalyzerType.QSFP_ANA));
             var info = new FWInfo();
             Assert.True(w.Ping(ref info));
             string first = info.DateAndTime;
             Assert.True(w.Ping(ref info));
-            Assert.Equal(first + first, info.DateAndTime);
+            Assert.Equal(first, info.DateAndTime);
         }
 
         [Fact]

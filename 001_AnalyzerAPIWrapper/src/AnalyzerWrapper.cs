@@ -177,7 +177,8 @@ namespace AnalyzerAPIWrapper
                     PingInfo.FWDeviceID = inBuff[0];
                     PingInfo.FWRev = inBuff[1];
                     // Copies 19 bytes, indices 2 through 20, one character per byte; bytes 21 to
-                    // 24 are not read.
+                    // 24 are not read. The date replaces the one a reused struct held.
+                    PingInfo.DateAndTime = "";
                     for (int i = 2; i < 21; i++)
                     {
                         PingInfo.DateAndTime += ((Char)inBuff[i]).ToString();

@@ -201,9 +201,10 @@ namespace RalvaRio
         }
 
         /// <summary>
-        /// Shows the firmware revision, shown to the user as fwrev / 10. For device 0, revisions of
-        /// 23 and above are reported as having I2C configuration and lower ones as not. Devices 1
-        /// and 2 are always reported as having it. Any other devId shows no message.
+        /// Shows the firmware revision, shown to the user as fwrev / 10 for devices 0 to 2 and as
+        /// fwrev for devices 3 and 4, whose Connect stores it already divided by ten. For device 0,
+        /// revisions of 23 and above are reported as having I2C configuration and lower ones as
+        /// not. Devices 1 to 4 are always reported as having it. Any other devId shows no message.
         /// </summary>
         private void Fw_Rev_Click(object sender, RoutedEventArgs e)
         {
@@ -228,6 +229,10 @@ namespace RalvaRio
             {
                 System.Windows.Forms.MessageBox.Show("The Current FW Revision is "+(fwrev/10)+" implementing I2C Configuration", "FW Revision", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Information);
 
+            }
+            if (devId == 3 || devId == 4)
+            {
+                System.Windows.Forms.MessageBox.Show("The Current FW Revision is " + fwrev + " implementing I2C Configuration", "FW Revision", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Information);
             }
         }
         /// <summary>

@@ -586,7 +586,8 @@ namespace RalvaRio
         }
         /// <summary>
         /// Called when a state-machine view ends the test. The bus direction is restored from
-        /// AnalyzerState rather than from initI2Cmode, unlike the other exit paths.
+        /// AnalyzerState rather than from initI2Cmode, as RefreshStateMachineTest does when the
+        /// tab is left.
         /// </summary>
         private void StateMachine_OnTestExit()
         {
@@ -670,8 +671,9 @@ namespace RalvaRio
             l_stateMachine.Visibility = Visibility.Visible;
         }
         /// <summary>
-        /// Tears down any test view or dialog and restores the saved hardware state. The hardware
-        /// is only touched while the board is connected. Assumes wrapper is non-null.
+        /// Tears down any test view or dialog and restores the saved hardware state and the user's
+        /// bus direction (AnalyzerState). The hardware is only touched while the board is
+        /// connected. Assumes wrapper is non-null.
         /// </summary>
         private void RefreshStateMachineTest()
         {
@@ -696,7 +698,7 @@ namespace RalvaRio
 
             if (wrapper.isConnected)
             {
-                wrapper.I2C_Bus_Direction(initI2Cmode);
+                wrapper.I2C_Bus_Direction((byte)AnalyzerState);
                 if (wrapper.type == AnalyzerAPIWrapper.AnalyzerType.QDD_ANA || wrapper.type == AnalyzerAPIWrapper.AnalyzerType.QSFP_ANA)
                 {
                     wrapper.Sig_Mode((byte)SIG.LowPwr, initLowPwrSMode);

@@ -192,12 +192,14 @@ namespace RalvaRio
                 wrapper.I2C_Monitor(isFreeRun, n, tempscl, tempsda);
 
                 //Populating Lists
+                // Each capture starts xaxisList, sdaList and sclList afresh. Those lists feed the
+                // CSV export and the highest-point calculation.
+                xaxisList.Clear();
+                sdaList.Clear();
+                sclList.Clear();
                 for (UInt32 i = 0; i < n; i++)
                 {
                     xaxis[i] = i * sampleRate;
-                    // The lists are appended to and never cleared, so repeated captures accumulate
-                    // in xaxisList, sdaList and sclList. Those lists feed the CSV export and the
-                    // highest-point calculation.
                     xaxisList.Add(xaxis[i]);
                     // This converts 12-bit counts to volts on a 3.3 V scale: 4095 becomes 3.3 V,
                     // and 2048 becomes about 1.65 V. Time is the sample index multiplied by the
@@ -315,6 +317,9 @@ namespace RalvaRio
             wrapper.I2C_Monitor(isFreeRun, n, tempscl, tempsda);
 
             //Converting to Volts(v)
+            xaxisList.Clear();
+            sdaList.Clear();
+            sclList.Clear();
             for (UInt32 i = 0; i < n; i++)
             {
                 xaxis[i] = i * sampleRate;
@@ -440,9 +445,8 @@ namespace RalvaRio
             saveCounter++;
 
             // Any ".csv" in the name is removed and the extension is appended once, so the file
-            // always ends in .csv. OpenOrCreate does not truncate, so a longer existing file keeps
-            // its trailing content.
-            sr = new System.IO.StreamWriter(new FileStream((saveFileDialog.FileName.Replace(".csv", "") + ".csv"), FileMode.OpenOrCreate, FileAccess.Write, FileShare.ReadWrite), Encoding.ASCII);
+            // always ends in .csv.
+            sr = new System.IO.StreamWriter(new FileStream((saveFileDialog.FileName.Replace(".csv", "") + ".csv"), FileMode.Create, FileAccess.Write, FileShare.ReadWrite), Encoding.ASCII);
             sr.WriteLine(DateTime.Now.ToString("s"));
             sr.WriteLine("I2C Captured Packets");
             for (int j = 0; j < lbx_I2CPackets.Items.Count; j++)
@@ -686,6 +690,7 @@ namespace RalvaRio
                             if (wrapper.Ping(ref fwInfo))
                             {
                                 devId = fwInfo.FWDeviceID;
+                                fwrev = fwInfo.FWRev;
                             }
                             I2CConfig_tab.Visibility = Visibility.Visible;
                             wrapper.I2C_Bus_Direction_Status(ref busDirection);

@@ -138,9 +138,12 @@ namespace RalvaRio
 
                 if (devId == 4)
                 {
-                    // devId 4 captures only 1000 samples. The data array stays 1500 long, so the
-                    // loop below reads just the first 1000 entries.
+                    // devId 4 captures only 1000 samples, and the plotted arrays are sized to
+                    // match. The data array stays 1500 long, so the loop below reads just the
+                    // first 1000 entries.
                     nsamples = 1000;
+                    time_Index = new double[nsamples];
+                    amp_Index = new double[nsamples];
                     switch (btn.Name)
                     {
                         case "btn_txfault1":
