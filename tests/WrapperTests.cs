@@ -125,6 +125,22 @@ namespace AnalyzerAPIWrapper.Tests
         }
 
         [Fact]
+        public void DirectDecodeGivesTheDigitsOfEachByteWithTheCounts()
+        {
+            var w = Connected(new WrapperQSFP(AnalyzerType.QSFP_ANA));
+            Capture c = CaptureMasterRead(w);
+            int n = c.X.Length, edges = 0, nStarts = 0, nStops = 0;
+            double[] xAt1 = new double[n], starts = new double[n], stops = new double[n];
+            string packet = "";
+            Assert.True(w.I2C_GetDirectPacket(c.X, c.Scl, c.Sda, n, xAt1, ref edges, starts, ref nStarts, stops, ref nStops, ref packet));
+            Assert.Equal((47, 2, 1), (edges, nStarts, nStops));
+            Assert.Equal(new[] { 20, 212.5 }, starts.Take(2));
+            Assert.Equal(492.5, stops[0]);
+            // A0 03, then A1 06 00: each byte's decimal digits, then a 0 for every unused byte.
+            Assert.Equal("160" + "3" + "161" + "6" + "0" + new string('0', n - 5), packet);
+        }
+
+        [Fact]
         public void ClockStretchingIsMeasuredOnAStretchedCapture()
         {
             var w = Connected(new WrapperQSFP(AnalyzerType.QSFP_ANA));

@@ -6,7 +6,8 @@
  * whose byte 0x7F selects the upper page, a separate target-mode EEPROM, pin modes and levels,
  * bus direction, master/target configuration, sample periods), and fixed readings for the analog
  * channels. I2C_Monitor replays the last master transaction as SCL/SDA samples. The I2C decoders
- * (edges, bits, packets, clock stretching) decode whatever arrays they are given.
+ * (edges, bits, packets, clock stretching, and the direct decode that chains the first three)
+ * decode whatever arrays they are given.
  *
  * Built with gcc as libAnalyzerAPI.dll.so, which DllImport("AnalyzerAPI.dll") loads on Linux.
  */
@@ -458,27 +459,52 @@ static int packet_of(double x, double *starts, int nstarts, double *stops, int n
     return g;
 }
 
-API ok8 I2C_Get_Packets(void *h, double *starts, int32_t nstarts, double *stops, int32_t nstops,
-    double *xat1, int32_t *bin, int32_t data_len, uint8_t *packet, double *pstarts)
+/* The bytes of the bits (non -1 xat1, in step with bin[0..data_len-1]), 9 bits each, MSB first
+ * and ACK dropped; pk[k] is the packet of byte k. Returns the byte count. */
+static int packet_bytes(double *starts, int nstarts, double *stops, int nstops, double *xat1,
+    int32_t *bin, int data_len, uint8_t *bytes, int *pk)
 {
-    (void)h;
-    size_t cap = (size_t)(data_len > 0 ? data_len : 0) * 3 + (size_t)(nstarts > 0 ? nstarts : 0) + 1;
-    char *text = calloc(cap, 1);
-    if (!text) return 0;
-    size_t pos = 0;
-    int g = -1, nbits = 0, byte = 0;
+    int nb = 0, g = -1, nbits = 0, byte = 0;
     for (int i = 0, j = 0; j < data_len && (i == 0 || xat1[i] != 0); i++) {
         if (xat1[i] == -1) continue;
         int p = packet_of(xat1[i], starts, nstarts, stops, nstops);
         int bit = bin[j++];
         if (p < 0) continue;
-        for (; g < p; g++, nbits = 0) if (g >= 0) text[pos++] = ',';
+        if (p != g) {
+            g = p;
+            nbits = 0;
+        }
         if (nbits % 9 < 8) byte = ((byte << 1) | (bit & 1)) & 0xFF;
-        if (++nbits % 9 == 0) pos += (size_t)sprintf(text + pos, nbits > 9 ? " %02X" : "%02X", byte);
+        if (++nbits % 9 == 0) {
+            bytes[nb] = (uint8_t)byte;
+            pk[nb++] = p;
+        }
+    }
+    return nb;
+}
+
+API ok8 I2C_Get_Packets(void *h, double *starts, int32_t nstarts, double *stops, int32_t nstops,
+    double *xat1, int32_t *bin, int32_t data_len, uint8_t *packet, double *pstarts)
+{
+    (void)h;
+    size_t len = (size_t)(data_len > 0 ? data_len : 0);
+    size_t cap = len * 3 + (size_t)(nstarts > 0 ? nstarts : 0) + 1;
+    char *text = calloc(cap, 1);
+    uint8_t *bytes = malloc(len / 9 + 1);
+    int *pk = malloc(sizeof(int) * (len / 9 + 1));
+    if (!text || !bytes || !pk) { free(text); free(bytes); free(pk); return 0; }
+    int nb = packet_bytes(starts, nstarts, stops, nstops, xat1, bin, data_len, bytes, pk);
+    size_t pos = 0;
+    int g = -1;
+    for (int b = 0; b < nb; b++) {
+        for (; g < pk[b]; g++) if (g >= 0) text[pos++] = ',';
+        pos += (size_t)sprintf(text + pos, b > 0 && pk[b - 1] == pk[b] ? " %02X" : "%02X", bytes[b]);
     }
     for (; g < nstarts - 1; g++) if (g >= 0) text[pos++] = ',';
-    memcpy(packet, text, pos < (size_t)data_len ? pos : (size_t)data_len);
+    memcpy(packet, text, pos < len ? pos : len);
     free(text);
+    free(bytes);
+    free(pk);
     for (int k = 0; k < nstarts && k < 100; k++) pstarts[k] = starts[k];
     if (nstarts >= 0 && nstarts < 100) pstarts[nstarts] = 0;
     return nstarts > 0;
@@ -512,11 +538,26 @@ API ok8 I2C_ClockStretching(void *h, double i2c_period, double *starts, int32_t 
     return 1;
 }
 
-/* Not called by the program; the direct decode is not provided by this stand-in. */
+/* The edge, bit and packet steps in one call, at the program's 2.4 V threshold: the counts go to
+ * edges, nstarts and nstops, and the decoded bytes, in bus order, to packet as raw values. */
 API ok8 I2C_GetPacket_Direct(void *h, double *x, double *yscl, double *ysda, int32_t n, double *xat1,
     int32_t *edges, double *starts, int32_t *nstarts, double *stops, int32_t *nstops, uint8_t *packet)
 {
-    (void)h; (void)x; (void)yscl; (void)ysda; (void)n; (void)xat1; (void)edges;
-    (void)starts; (void)nstarts; (void)stops; (void)nstops; (void)packet;
-    return 0;
+    if (n <= 0) return 0;
+    double *ysdaat1 = malloc(sizeof(double) * (size_t)n);
+    int32_t *bin = malloc(sizeof(int32_t) * (size_t)n);
+    int *pk = malloc(sizeof(int) * (size_t)n);
+    if (!ysdaat1 || !bin || !pk) { free(ysdaat1); free(bin); free(pk); return 0; }
+    I2C_Get_Edges(h, x, yscl, ysda, n, starts, stops, xat1, ysdaat1, edges);
+    int ns = 0, np = 0, nbits = *edges;
+    while (ns < n && starts[ns] != 0) ns++;
+    while (np < n && stops[np] != 0) np++;
+    I2C_ConvertYdataToBinary(h, xat1, starts, ysdaat1, &nbits, ns, 2.4, bin);
+    packet_bytes(starts, ns, stops, np, xat1, bin, nbits, packet, pk);
+    *nstarts = ns;
+    *nstops = np;
+    free(ysdaat1);
+    free(bin);
+    free(pk);
+    return ns > 0;
 }
