@@ -125,7 +125,7 @@ namespace AnalyzerAPIWrapper.Tests
         }
 
         [Fact]
-        public void DirectDecodeGivesTheDigitsOfEachByteWithTheCounts()
+        public void DirectDecodeGivesTwoHexDigitsForEachByteWithTheCounts()
         {
             var w = Connected(new WrapperQSFP(AnalyzerType.QSFP_ANA));
             Capture c = CaptureMasterRead(w);
@@ -136,8 +136,8 @@ namespace AnalyzerAPIWrapper.Tests
             Assert.Equal((47, 2, 1), (edges, nStarts, nStops));
             Assert.Equal(new[] { 20, 212.5 }, starts.Take(2));
             Assert.Equal(492.5, stops[0]);
-            // A0 03, then A1 06 00: each byte's decimal digits, then a 0 for every unused byte.
-            Assert.Equal("160" + "3" + "161" + "6" + "0" + new string('0', n - 5), packet);
+            // A0 03, then A1 06 00: two hex digits a byte, then 00 for every unused byte.
+            Assert.Equal("A003A10600" + new string('0', 2 * (n - 5)), packet);
         }
 
         [Fact]

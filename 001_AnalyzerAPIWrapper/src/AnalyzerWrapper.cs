@@ -126,6 +126,7 @@ namespace AnalyzerAPIWrapper
         //! Close USB Port
 
         [DllImport(DLLPath, EntryPoint = "CloseUSBPort", CallingConvention = CallingConvention.StdCall)]
+        [return: MarshalAs(UnmanagedType.I1)]
         extern static private bool apiCloseUSBPort(IntPtr instance);
         public bool CloseUSBPort()
         {
@@ -344,16 +345,13 @@ namespace AnalyzerAPIWrapper
             bool w = false;
             bool r = false;
 
+            // One lock holds the write and the read, so no other call on this instance runs
+            // between them.
             lock (apiLock)
             {
                 // Only the first byte of DtBuff is sent, with start set and stop cleared, so the
                 // read that follows continues the same transaction.
                 w = apiI2CMasterWrite(Instance, Slave_Add, DtBuff, 1, 1, 0);
-            }
-            // The lock is released between the write and the read, so another thread's call on
-            // this instance may run in between.
-            lock (apiLock)
-            {
                 r = apiI2CMasterRead(Instance, Slave_Add, ReadBuff, (byte)ReadBuff.Length, 1, 1);
             }
 
@@ -580,11 +578,10 @@ namespace AnalyzerAPIWrapper
 
             StringBuilder sb = new StringBuilder(Packet.Length * 2);
 
-            // Append(byte) writes each byte's decimal digits with no separator, so 1 then 23 and
-            // 12 then 3 both give "123".
+            // Each byte becomes two hex digits, for example 0x0A gives "0A".
             foreach (byte c in Packet)
             {
-                sb.Append(c);
+                sb.Append(c.ToString("X2"));
             }
             PacketVal = sb.ToString();
 
@@ -598,14 +595,13 @@ namespace AnalyzerAPIWrapper
         [DllImport(DLLPath, EntryPoint = "Sig_Analogue_Monitor", CallingConvention = CallingConvention.StdCall)]
         [return: MarshalAs(UnmanagedType.I1)]
         extern static private bool apiSigAnalogueMonitor(IntPtr instance, Byte index, UInt16 Nb_Samples, UInt16[] Data);
-        /// <summary>
-        /// Unlike every other call, this one does not take apiLock, so it can run at the same time
-        /// as another native call on this instance.
-        /// </summary>
         public bool Sig_Analogue_Monitor(Byte index, UInt16 Nb_Samples, UInt16[] Data)
         {
-            bool result = apiSigAnalogueMonitor(Instance, index, Nb_Samples, Data);
-            return result;
+            lock (apiLock)
+            {
+                bool result = apiSigAnalogueMonitor(Instance, index, Nb_Samples, Data);
+                return result;
+            }
         }
     }
 }

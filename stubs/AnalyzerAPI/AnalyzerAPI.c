@@ -81,7 +81,7 @@ API ok8 OpenUSBPort(void *h)
     return 1;
 }
 
-API int32_t CloseUSBPort(void *h)
+API ok8 CloseUSBPort(void *h)
 {
     if (!h) return 0;
     ((analyzer_t *)h)->connected = 0;
