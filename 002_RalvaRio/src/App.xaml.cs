@@ -29,7 +29,13 @@ namespace RalvaRio
                 mainWindow.MonThread.Start();
                 mainWindow.Show();
             }
-            catch { }
+            catch (Exception ex)
+            {
+                // A failed start is reported, and the process ends instead of running on with no
+                // window.
+                MessageBox.Show("An unexpected error has occured, please report to admin: " + ex.Message, "Exception message", MessageBoxButton.OK, MessageBoxImage.Error);
+                Shutdown();
+            }
         }
 
         /// <summary>

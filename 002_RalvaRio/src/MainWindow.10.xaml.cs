@@ -272,6 +272,7 @@ namespace RalvaRio
             catch (Exception ex)
             {
                 MessageBox.Show("USB connection lost. Analyzer disconnected.", "ZALVITEC Analyzer", MessageBoxButton.OK, MessageBoxImage.Warning);
+                StartMonitor();
             }
         }
         /// <summary>
@@ -307,6 +308,7 @@ namespace RalvaRio
             catch (Exception ex)
             {
                 MessageBox.Show("USB connection lost. Analyzer disconnected.", "ZALVITEC Analyzer", MessageBoxButton.OK, MessageBoxImage.Warning);
+                StartMonitor();
             }
         }
         /// <summary>
@@ -342,6 +344,7 @@ namespace RalvaRio
             catch (Exception ex)
             {
                 MessageBox.Show("USB connection lost. Analyzer disconnected.", "ZALVITEC Analyzer", MessageBoxButton.OK, MessageBoxImage.Warning);
+                StartMonitor();
             }
         }
         
@@ -379,6 +382,7 @@ namespace RalvaRio
             catch (Exception ex)
             {
                 MessageBox.Show("USB connection lost. Analyzer disconnected.", "ZALVITEC Analyzer", MessageBoxButton.OK, MessageBoxImage.Warning);
+                StartMonitor();
             }
         }
 
@@ -415,6 +419,7 @@ namespace RalvaRio
             catch (Exception ex)
             {
                 MessageBox.Show("USB connection lost. Analyzer disconnected.", "ZALVITEC Analyzer", MessageBoxButton.OK, MessageBoxImage.Warning);
+                StartMonitor();
 
             }
         }
@@ -450,6 +455,7 @@ namespace RalvaRio
             catch (Exception ex)
             {
                 MessageBox.Show("USB connection lost. Analyzer disconnected.", "ZALVITEC Analyzer", MessageBoxButton.OK, MessageBoxImage.Warning);
+                StartMonitor();
 
             }
         }
@@ -483,6 +489,7 @@ namespace RalvaRio
             catch (Exception ex)
             {
                 MessageBox.Show("USB connection lost. Analyzer disconnected.", "ZALVITEC Analyzer", MessageBoxButton.OK, MessageBoxImage.Warning);
+                StartMonitor();
 
             }
         }
@@ -516,6 +523,7 @@ namespace RalvaRio
             catch (Exception ex)
             {
                 MessageBox.Show("USB connection lost. Analyzer disconnected.", "ZALVITEC Analyzer", MessageBoxButton.OK, MessageBoxImage.Warning);
+                StartMonitor();
 
             }
         }
@@ -549,6 +557,7 @@ namespace RalvaRio
             catch (Exception ex)
             {
                 MessageBox.Show("USB connection lost. Analyzer disconnected.", "ZALVITEC Analyzer", MessageBoxButton.OK, MessageBoxImage.Warning);
+                StartMonitor();
 
             }
         }
@@ -582,6 +591,7 @@ namespace RalvaRio
             catch (Exception ex)
             {
                 MessageBox.Show("USB connection lost. Analyzer disconnected.", "ZALVITEC Analyzer", MessageBoxButton.OK, MessageBoxImage.Warning);
+                StartMonitor();
 
             }
         }
@@ -615,6 +625,7 @@ namespace RalvaRio
             catch (Exception ex)
             {
                 MessageBox.Show("USB connection lost. Analyzer disconnected.", "ZALVITEC Analyzer", MessageBoxButton.OK, MessageBoxImage.Warning);
+                StartMonitor();
 
             }
         }

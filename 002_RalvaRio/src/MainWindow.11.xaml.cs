@@ -84,10 +84,9 @@ namespace RalvaRio
                         cb_vcc.Items.Add("VCC1");
                     }
 
-                    // Rows are appended on every QSFP selection and never removed here, so
-                    // selecting it again makes msaTable grow. The labelling loops below only need
-                    // at least 640 rows.
-                    for (int i = 0; i < msaGrid.RowCount; i++)
+                    // Rows are appended only up to the 640 that the labelling loops below need, so
+                    // selecting QSFP again does not make msaTable grow.
+                    for (int i = msaTable.Rows.Count; i < 640; i++)
                     {
                         msaTable.Rows.Add(0, 0, 0, 0, "");  
                     }
@@ -236,9 +235,9 @@ namespace RalvaRio
                         cb_vcc.Items.RemoveAt(2);
                     }
 
-                    // SFP appends 512 rows but labels only the first 256 as bytes 0–255 of address
-                    // A0. It binds to the SFP-specific host.
-                    for (int i = 0; i < 512; i++)
+                    // SFP makes sure of 512 rows but labels only the first 256 as bytes 0–255 of
+                    // address A0. It binds to the SFP-specific host.
+                    for (int i = msaTable.Rows.Count; i < 512; i++)
                     {
                         msaTable.Rows.Add(0, 0, 0, 0, "");
                     }
@@ -494,10 +493,10 @@ namespace RalvaRio
             wrapper.I2C_Bus_Direction_Status(ref initI2Cmode);
             wrapper.I2C_Bus_Direction(1);       //Set I²C bus to Master
 
-            // Reads byte 0 of device address 0xA0 into loc_banks[0]. loc_banks[1] is tested
-            // further down to choose the paged or flat test. If the read fails, the compliance
-            // checks are skipped and SFF8024ID stays 0, so the flow falls through to the
-            // paged/flat choice.
+            // Reads 32 bytes of device address 0xA0 from byte 1, so loc_banks[0] holds byte 1 and
+            // loc_banks[1], byte 2, is tested further down to choose the paged or flat test. If
+            // the read fails, the compliance checks are skipped and SFF8024ID stays 0, so the flow
+            // falls through to the paged/flat choice.
             if (wrapper.I2C_Master_Read(0xA0, 1, ref loc_banks))
             {
                 // An ID byte of 0xFF is treated as the module not answering, such as being held in
@@ -518,6 +517,7 @@ namespace RalvaRio
                     wrapper.I2C_Bus_Direction(initI2Cmode);
                     wrapper.Sig_Mode((byte)SIG.LowPwr, initLowPwrSMode);
                     wrapper.Sig_Mode((byte)SIG.ResetL, initResetSMode);
+                    wrapper.Sig_Mode((byte)SIG.ModSelL, initModSelLMode);
                     btn_init_stateMachine.Visibility = Visibility.Visible;
                     l_stateMachine.Visibility = Visibility.Visible;
                     return;
@@ -529,6 +529,7 @@ namespace RalvaRio
                     wrapper.I2C_Bus_Direction(initI2Cmode);
                     wrapper.Sig_Mode((byte)SIG.LowPwr, initLowPwrSMode);
                     wrapper.Sig_Mode((byte)SIG.ResetL, initResetSMode);
+                    wrapper.Sig_Mode((byte)SIG.ModSelL, initModSelLMode);
                     btn_init_stateMachine.Visibility = Visibility.Visible;
                     l_stateMachine.Visibility = Visibility.Visible;
                     return;

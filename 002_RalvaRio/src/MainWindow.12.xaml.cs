@@ -61,9 +61,10 @@ namespace RalvaRio
             }
             catch (Exception)
             {
-                // Any exception at all is reported as a lost USB link. On that path the monitor is
-                // not restarted, because StartMonitor is skipped.
+                // Any exception at all is reported as a lost USB link, and the monitor is
+                // restarted.
                 MessageBox.Show("USB connection lost. Analyzer disconnected.", "ZALVITEC Analyzer", MessageBoxButton.OK, MessageBoxImage.Warning);
+                StartMonitor();
             }
         }
 
@@ -205,7 +206,16 @@ namespace RalvaRio
                         break;
                 }
                 StopMonitor();
-                wrapper.Sig_Analogue_Monitor(monrobe, dpts, rawvalues);
+                try
+                {
+                    wrapper.Sig_Analogue_Monitor(monrobe, dpts, rawvalues);
+                }
+                catch (Exception)
+                {
+                    MessageBox.Show("USB connection lost. Analyzer disconnected.", "ZALVITEC Analyzer", MessageBoxButton.OK, MessageBoxImage.Warning);
+                    StartMonitor();
+                    return;
+                }
             }
             for (int i = 0; i < dpts; i++)
             {
@@ -386,234 +396,243 @@ namespace RalvaRio
                 MessageBox.Show("Board not connected.", "Analyser connection", MessageBoxButton.OK, MessageBoxImage.Warning);
                 return;
             }
-            StopMonitor();
-            byte r1 = 0;
-            byte r2 = 0;
-            byte r3 = 0;
-            byte r4 = 0;
-            byte r5 = 0;
-            byte r6 = 0;
-            byte r7 = 0;
-            byte r8 = 0;
-            byte r9 = 0;
-            byte r10 = 0;
-            byte r11 = 0;
-            byte r12 = 0;
-            byte r13 = 0;
-            byte r14 = 0;
-            byte mode_status0 = 0;
-            byte mode_status1 = 0;
-            byte mode_status2 = 0;
-            byte mode_status3 = 0;
-            byte mode_status4 = 0;
-            byte mode_status5 = 0;
-            byte mode_status6 = 0;
-            byte mode_status7 = 0;
-            byte mode_status8 = 0;
-            byte mode_status9 = 0;
-            byte mode_status10 = 0;
-            byte mode_status11 = 0;
-            byte mode_status12 = 0;
-            byte mode_status13 = 0;
-            // All 14 signal modes are saved first so they can be restored after the read. Indexes
-            // 0 to 13 match r1 to r14 and the indicators below, so r(n) belongs to signal n-1.
-            wrapper.Sig_Mode_Status(0, ref mode_status0);
-            wrapper.Sig_Mode_Status(1, ref mode_status1);
-            wrapper.Sig_Mode_Status(2, ref mode_status2);
-            wrapper.Sig_Mode_Status(3, ref mode_status3);
-            wrapper.Sig_Mode_Status(4, ref mode_status4);
-            wrapper.Sig_Mode_Status(5, ref mode_status5);
-            wrapper.Sig_Mode_Status(6, ref mode_status6);
-            wrapper.Sig_Mode_Status(7, ref mode_status7);
-            wrapper.Sig_Mode_Status(8, ref mode_status8);
-            wrapper.Sig_Mode_Status(9, ref mode_status9);
-            wrapper.Sig_Mode_Status(10, ref mode_status10);
-            wrapper.Sig_Mode_Status(11, ref mode_status11);
-            wrapper.Sig_Mode_Status(12, ref mode_status12);
-            wrapper.Sig_Mode_Status(13, ref mode_status13);
+            try
+            {
+                StopMonitor();
+                byte r1 = 0;
+                byte r2 = 0;
+                byte r3 = 0;
+                byte r4 = 0;
+                byte r5 = 0;
+                byte r6 = 0;
+                byte r7 = 0;
+                byte r8 = 0;
+                byte r9 = 0;
+                byte r10 = 0;
+                byte r11 = 0;
+                byte r12 = 0;
+                byte r13 = 0;
+                byte r14 = 0;
+                byte mode_status0 = 0;
+                byte mode_status1 = 0;
+                byte mode_status2 = 0;
+                byte mode_status3 = 0;
+                byte mode_status4 = 0;
+                byte mode_status5 = 0;
+                byte mode_status6 = 0;
+                byte mode_status7 = 0;
+                byte mode_status8 = 0;
+                byte mode_status9 = 0;
+                byte mode_status10 = 0;
+                byte mode_status11 = 0;
+                byte mode_status12 = 0;
+                byte mode_status13 = 0;
+                // All 14 signal modes are saved first so they can be restored after the read. Indexes
+                // 0 to 13 match r1 to r14 and the indicators below, so r(n) belongs to signal n-1.
+                wrapper.Sig_Mode_Status(0, ref mode_status0);
+                wrapper.Sig_Mode_Status(1, ref mode_status1);
+                wrapper.Sig_Mode_Status(2, ref mode_status2);
+                wrapper.Sig_Mode_Status(3, ref mode_status3);
+                wrapper.Sig_Mode_Status(4, ref mode_status4);
+                wrapper.Sig_Mode_Status(5, ref mode_status5);
+                wrapper.Sig_Mode_Status(6, ref mode_status6);
+                wrapper.Sig_Mode_Status(7, ref mode_status7);
+                wrapper.Sig_Mode_Status(8, ref mode_status8);
+                wrapper.Sig_Mode_Status(9, ref mode_status9);
+                wrapper.Sig_Mode_Status(10, ref mode_status10);
+                wrapper.Sig_Mode_Status(11, ref mode_status11);
+                wrapper.Sig_Mode_Status(12, ref mode_status12);
+                wrapper.Sig_Mode_Status(13, ref mode_status13);
 
-            // Mode 1 is applied to every signal before reading. The restore at the end undoes it,
-            // so the order must stay save, set, read, restore.
-            wrapper.Sig_Mode(0, 1);
-            wrapper.Sig_Mode(1, 1);
-            wrapper.Sig_Mode(2, 1);
-            wrapper.Sig_Mode(3, 1);
-            wrapper.Sig_Mode(4, 1);
-            wrapper.Sig_Mode(5, 1);
-            wrapper.Sig_Mode(6, 1);
-            wrapper.Sig_Mode(7, 1);
-            wrapper.Sig_Mode(8, 1);
-            wrapper.Sig_Mode(9, 1);
-            wrapper.Sig_Mode(10, 1);
-            wrapper.Sig_Mode(11, 1);
-            wrapper.Sig_Mode(12, 1);
-            wrapper.Sig_Mode(13, 1);
-            // Each read must come after the mode switch above. Reading earlier would sample the
-            // signals in whatever mode the user had left them in.
-            wrapper.Sig_Read(0, ref r1);
-            wrapper.Sig_Read(1, ref r2);
-            wrapper.Sig_Read(2, ref r3);
-            wrapper.Sig_Read(3, ref r4);
-            wrapper.Sig_Read(4, ref r5);
-            wrapper.Sig_Read(5, ref r6);
-            wrapper.Sig_Read(6, ref r7);
-            wrapper.Sig_Read(7, ref r8);
-            wrapper.Sig_Read(8, ref r9);
-            wrapper.Sig_Read(9, ref r10);
-            wrapper.Sig_Read(10, ref r11);
-            wrapper.Sig_Read(11, ref r12);
-            wrapper.Sig_Read(12, ref r13);
-            wrapper.Sig_Read(13, ref r14);
+                // Mode 1 is applied to every signal before reading. The restore at the end undoes it,
+                // so the order must stay save, set, read, restore.
+                wrapper.Sig_Mode(0, 1);
+                wrapper.Sig_Mode(1, 1);
+                wrapper.Sig_Mode(2, 1);
+                wrapper.Sig_Mode(3, 1);
+                wrapper.Sig_Mode(4, 1);
+                wrapper.Sig_Mode(5, 1);
+                wrapper.Sig_Mode(6, 1);
+                wrapper.Sig_Mode(7, 1);
+                wrapper.Sig_Mode(8, 1);
+                wrapper.Sig_Mode(9, 1);
+                wrapper.Sig_Mode(10, 1);
+                wrapper.Sig_Mode(11, 1);
+                wrapper.Sig_Mode(12, 1);
+                wrapper.Sig_Mode(13, 1);
+                // Each read must come after the mode switch above. Reading earlier would sample the
+                // signals in whatever mode the user had left them in.
+                wrapper.Sig_Read(0, ref r1);
+                wrapper.Sig_Read(1, ref r2);
+                wrapper.Sig_Read(2, ref r3);
+                wrapper.Sig_Read(3, ref r4);
+                wrapper.Sig_Read(4, ref r5);
+                wrapper.Sig_Read(5, ref r6);
+                wrapper.Sig_Read(6, ref r7);
+                wrapper.Sig_Read(7, ref r8);
+                wrapper.Sig_Read(8, ref r9);
+                wrapper.Sig_Read(9, ref r10);
+                wrapper.Sig_Read(10, ref r11);
+                wrapper.Sig_Read(11, ref r12);
+                wrapper.Sig_Read(12, ref r13);
+                wrapper.Sig_Read(13, ref r14);
 
-            // Any nonzero value lights the indicator red. The sliders below use only bit 0, so a
-            // value with other bits set can show red while its slider reads 0.
-            if (r1 > 0)
-                elps_txFault1.Fill = Brushes.Red;
-            else
-                elps_txFault1.Fill = Brushes.LightGray;
+                // Any nonzero value lights the indicator red. The sliders below use only bit 0, so a
+                // value with other bits set can show red while its slider reads 0.
+                if (r1 > 0)
+                    elps_txFault1.Fill = Brushes.Red;
+                else
+                    elps_txFault1.Fill = Brushes.LightGray;
 
-            if (r2 > 0)
-                elps_txdis1.Fill = Brushes.Red;
-            else
-                elps_txdis1.Fill = Brushes.LightGray;
+                if (r2 > 0)
+                    elps_txdis1.Fill = Brushes.Red;
+                else
+                    elps_txdis1.Fill = Brushes.LightGray;
 
-            if (r3 > 0)
-                elps_modabs1.Fill = Brushes.Red;
-            else
-                elps_modabs1.Fill = Brushes.LightGray;
+                if (r3 > 0)
+                    elps_modabs1.Fill = Brushes.Red;
+                else
+                    elps_modabs1.Fill = Brushes.LightGray;
 
-            if (r4 > 0)
-                elps_rs01.Fill = Brushes.Red;
-            else
-                elps_rs01.Fill = Brushes.LightGray;
+                if (r4 > 0)
+                    elps_rs01.Fill = Brushes.Red;
+                else
+                    elps_rs01.Fill = Brushes.LightGray;
 
-            if (r5 > 0)
-                elps_RxLos1.Fill = Brushes.Red;
-            else
-                elps_RxLos1.Fill = Brushes.LightGray;
+                if (r5 > 0)
+                    elps_RxLos1.Fill = Brushes.Red;
+                else
+                    elps_RxLos1.Fill = Brushes.LightGray;
 
-            if (r6 > 0)
-                elps_rs11.Fill = Brushes.Red;
-            else
-                elps_rs11.Fill = Brushes.LightGray;
+                if (r6 > 0)
+                    elps_rs11.Fill = Brushes.Red;
+                else
+                    elps_rs11.Fill = Brushes.LightGray;
 
-            if (r7 > 0)
-                elps_rs1dd.Fill = Brushes.Red;
-            else
-                elps_rs1dd.Fill = Brushes.LightGray;
+                if (r7 > 0)
+                    elps_rs1dd.Fill = Brushes.Red;
+                else
+                    elps_rs1dd.Fill = Brushes.LightGray;
 
-            if (r8 > 0)
-                elps_RxLosdd.Fill = Brushes.Red;
-            else
-                elps_RxLosdd.Fill = Brushes.LightGray;
+                if (r8 > 0)
+                    elps_RxLosdd.Fill = Brushes.Red;
+                else
+                    elps_RxLosdd.Fill = Brushes.LightGray;
 
 
-            if (r9 > 0)
-                elps_rs0dd.Fill = Brushes.Red;
-            else
-                elps_rs0dd.Fill = Brushes.LightGray;
+                if (r9 > 0)
+                    elps_rs0dd.Fill = Brushes.Red;
+                else
+                    elps_rs0dd.Fill = Brushes.LightGray;
 
-            if (r10 > 0)
-                elps_resetl.Fill = Brushes.Red;
-            else
-                elps_resetl.Fill = Brushes.LightGray;
+                if (r10 > 0)
+                    elps_resetl.Fill = Brushes.Red;
+                else
+                    elps_resetl.Fill = Brushes.LightGray;
 
-            if (r11 > 0)
-                elps_lpmodedd.Fill = Brushes.Red;
-            else
-                elps_lpmodedd.Fill = Brushes.LightGray;
+                if (r11 > 0)
+                    elps_lpmodedd.Fill = Brushes.Red;
+                else
+                    elps_lpmodedd.Fill = Brushes.LightGray;
 
-            if (r12 > 0)
-                elps_epps.Fill = Brushes.Red;
-            else
-                elps_epps.Fill = Brushes.LightGray;
+                if (r12 > 0)
+                    elps_epps.Fill = Brushes.Red;
+                else
+                    elps_epps.Fill = Brushes.LightGray;
 
-            if (r13 > 0)
-                elps_txdisdd.Fill = Brushes.Red;
-            else
-                elps_txdisdd.Fill = Brushes.LightGray;
+                if (r13 > 0)
+                    elps_txdisdd.Fill = Brushes.Red;
+                else
+                    elps_txdisdd.Fill = Brushes.LightGray;
 
-            if (r14 > 0)
-                elps_txfaultdd_intldd.Fill = Brushes.Red;
-            else
-                elps_txfaultdd_intldd.Fill = Brushes.LightGray;
+                if (r14 > 0)
+                    elps_txfaultdd_intldd.Fill = Brushes.Red;
+                else
+                    elps_txfaultdd_intldd.Fill = Brushes.LightGray;
 
-            //set sliders
-            if (IsBitSet(r1, BITS.BIT0))
-                s_txfault1.Value = 1;
-            else
-                s_txfault1.Value = 0;
-            if (IsBitSet(r2, BITS.BIT0))
-                s_txdis1.Value = 1;
-            else
-                s_txdis1.Value = 0;
-            if (IsBitSet(r3, BITS.BIT0))
-                s_modabs1.Value = 1;
-            else
-                s_modabs1.Value = 0;
-            if (IsBitSet(r4, BITS.BIT0))
-                s_rs01.Value = 1;
-            else
-                s_rs01.Value = 0;
-            if (IsBitSet(r5, BITS.BIT0))
-                s_rxlos1.Value = 1;
-            else
-                s_rxlos1.Value = 0;
-            if (IsBitSet(r6, BITS.BIT0))
-                s_rs11.Value = 1;
-            else
-                s_rs11.Value = 0;
-            if (IsBitSet(r7, BITS.BIT0))
-                s_rs1dd.Value = 1;
-            else
-                s_rs1dd.Value = 0;
-            if (IsBitSet(r8, BITS.BIT0))
-                s_rxlosdd.Value = 1;
-            else
-                s_rxlosdd.Value = 0;
+                // Every saved mode is written back before the sliders are set, since a slider that
+                // moves drives its pin; the sweep leaves no lasting change.
+                wrapper.Sig_Mode(0, mode_status0);
+                wrapper.Sig_Mode(1, mode_status1);
+                wrapper.Sig_Mode(2, mode_status2);
+                wrapper.Sig_Mode(3, mode_status3);
+                wrapper.Sig_Mode(4, mode_status4);
+                wrapper.Sig_Mode(5, mode_status5);
+                wrapper.Sig_Mode(6, mode_status6);
+                wrapper.Sig_Mode(7, mode_status7);
+                wrapper.Sig_Mode(8, mode_status8);
+                wrapper.Sig_Mode(9, mode_status9);
+                wrapper.Sig_Mode(10, mode_status10);
+                wrapper.Sig_Mode(11, mode_status11);
+                wrapper.Sig_Mode(12, mode_status12);
+                wrapper.Sig_Mode(13, mode_status13);
 
-            if (IsBitSet(r9, BITS.BIT0))
-                s_rs0dd.Value = 1;
-            else
-                s_rs0dd.Value = 0;
-            if (IsBitSet(r10, BITS.BIT0))
-                s_resetl.Value = 1;
-            else
-                s_resetl.Value = 0;
-            if (IsBitSet(r11, BITS.BIT0))
-                s_lpmodedd.Value = 1;
-            else
-                s_lpmodedd.Value = 0;
-            if (IsBitSet(r12, BITS.BIT0))
-                s_epps.Value = 1;
-            else
-                s_epps.Value = 0;
-            if (IsBitSet(r13, BITS.BIT0))
-                s_txdisdd.Value = 1;
-            else
-                s_txdisdd.Value = 0;
-            if (IsBitSet(r14, BITS.BIT0))
-                s_txfaultdd_intldd.Value = 1;
-            else
-                s_txfaultdd_intldd.Value = 0;
+                //set sliders
+                if (IsBitSet(r1, BITS.BIT0))
+                    s_txfault1.Value = 1;
+                else
+                    s_txfault1.Value = 0;
+                if (IsBitSet(r2, BITS.BIT0))
+                    s_txdis1.Value = 1;
+                else
+                    s_txdis1.Value = 0;
+                if (IsBitSet(r3, BITS.BIT0))
+                    s_modabs1.Value = 1;
+                else
+                    s_modabs1.Value = 0;
+                if (IsBitSet(r4, BITS.BIT0))
+                    s_rs01.Value = 1;
+                else
+                    s_rs01.Value = 0;
+                if (IsBitSet(r5, BITS.BIT0))
+                    s_rxlos1.Value = 1;
+                else
+                    s_rxlos1.Value = 0;
+                if (IsBitSet(r6, BITS.BIT0))
+                    s_rs11.Value = 1;
+                else
+                    s_rs11.Value = 0;
+                if (IsBitSet(r7, BITS.BIT0))
+                    s_rs1dd.Value = 1;
+                else
+                    s_rs1dd.Value = 0;
+                if (IsBitSet(r8, BITS.BIT0))
+                    s_rxlosdd.Value = 1;
+                else
+                    s_rxlosdd.Value = 0;
 
-            // Every saved mode is written back, so the sweep leaves no lasting change. This method
-            // has no try/catch, so a lost USB link throws straight out of the click handler.
-            wrapper.Sig_Mode(0, mode_status0);
-            wrapper.Sig_Mode(1, mode_status1);
-            wrapper.Sig_Mode(2, mode_status2);
-            wrapper.Sig_Mode(3, mode_status3);
-            wrapper.Sig_Mode(4, mode_status4);
-            wrapper.Sig_Mode(5, mode_status5);
-            wrapper.Sig_Mode(6, mode_status6);
-            wrapper.Sig_Mode(7, mode_status7);
-            wrapper.Sig_Mode(8, mode_status8);
-            wrapper.Sig_Mode(9, mode_status9);
-            wrapper.Sig_Mode(10, mode_status10);
-            wrapper.Sig_Mode(11, mode_status11);
-            wrapper.Sig_Mode(12, mode_status12);
-            wrapper.Sig_Mode(13, mode_status13);
-            StartMonitor();
+                if (IsBitSet(r9, BITS.BIT0))
+                    s_rs0dd.Value = 1;
+                else
+                    s_rs0dd.Value = 0;
+                if (IsBitSet(r10, BITS.BIT0))
+                    s_resetl.Value = 1;
+                else
+                    s_resetl.Value = 0;
+                if (IsBitSet(r11, BITS.BIT0))
+                    s_lpmodedd.Value = 1;
+                else
+                    s_lpmodedd.Value = 0;
+                if (IsBitSet(r12, BITS.BIT0))
+                    s_epps.Value = 1;
+                else
+                    s_epps.Value = 0;
+                if (IsBitSet(r13, BITS.BIT0))
+                    s_txdisdd.Value = 1;
+                else
+                    s_txdisdd.Value = 0;
+                if (IsBitSet(r14, BITS.BIT0))
+                    s_txfaultdd_intldd.Value = 1;
+                else
+                    s_txfaultdd_intldd.Value = 0;
+
+                StartMonitor();
+            }
+            catch (Exception)
+            {
+                MessageBox.Show("USB connection lost. Analyzer disconnected.", "ZALVITEC Analyzer", MessageBoxButton.OK, MessageBoxImage.Warning);
+                StartMonitor();
+            }
         }
         /// <summary>
         /// The per-slider handlers below each drive one fixed signal index, matching the index
@@ -636,6 +655,7 @@ namespace RalvaRio
             catch (Exception)
             {
                 MessageBox.Show("USB connection lost. Analyzer disconnected.", "ZALVITEC Analyzer", MessageBoxButton.OK, MessageBoxImage.Warning);
+                StartMonitor();
             }
         }
 
@@ -655,6 +675,7 @@ namespace RalvaRio
             catch (Exception)
             {
                 MessageBox.Show("USB connection lost. Analyzer disconnected.", "ZALVITEC Analyzer", MessageBoxButton.OK, MessageBoxImage.Warning);
+                StartMonitor();
             }
         }
 
@@ -675,6 +696,7 @@ namespace RalvaRio
             catch (Exception)
             {
                 MessageBox.Show("USB connection lost. Analyzer disconnected.", "ZALVITEC Analyzer", MessageBoxButton.OK, MessageBoxImage.Warning);
+                StartMonitor();
             }
         }
 
@@ -695,6 +717,7 @@ namespace RalvaRio
             catch (Exception)
             {
                 MessageBox.Show("USB connection lost. Analyzer disconnected.", "ZALVITEC Analyzer", MessageBoxButton.OK, MessageBoxImage.Warning);
+                StartMonitor();
             }
         }
 
@@ -715,6 +738,7 @@ namespace RalvaRio
             catch (Exception)
             {
                 MessageBox.Show("USB connection lost. Analyzer disconnected.", "ZALVITEC Analyzer", MessageBoxButton.OK, MessageBoxImage.Warning);
+                StartMonitor();
             }
         }
 
@@ -735,6 +759,7 @@ namespace RalvaRio
             catch (Exception)
             {
                 MessageBox.Show("USB connection lost. Analyzer disconnected.", "ZALVITEC Analyzer", MessageBoxButton.OK, MessageBoxImage.Warning);
+                StartMonitor();
             }
         }
 
@@ -755,6 +780,7 @@ namespace RalvaRio
             catch (Exception)
             {
                 MessageBox.Show("USB connection lost. Analyzer disconnected.", "ZALVITEC Analyzer", MessageBoxButton.OK, MessageBoxImage.Warning);
+                StartMonitor();
             }
         }
 
@@ -775,6 +801,7 @@ namespace RalvaRio
             catch (Exception)
             {
                 MessageBox.Show("USB connection lost. Analyzer disconnected.", "ZALVITEC Analyzer", MessageBoxButton.OK, MessageBoxImage.Warning);
+                StartMonitor();
             }
         }
 
@@ -795,6 +822,7 @@ namespace RalvaRio
             catch (Exception)
             {
                 MessageBox.Show("USB connection lost. Analyzer disconnected.", "ZALVITEC Analyzer", MessageBoxButton.OK, MessageBoxImage.Warning);
+                StartMonitor();
             }
         }
 
@@ -815,6 +843,7 @@ namespace RalvaRio
             catch (Exception)
             {
                 MessageBox.Show("USB connection lost. Analyzer disconnected.", "ZALVITEC Analyzer", MessageBoxButton.OK, MessageBoxImage.Warning);
+                StartMonitor();
             }
         }
 
@@ -835,6 +864,7 @@ namespace RalvaRio
             catch (Exception)
             {
                 MessageBox.Show("USB connection lost. Analyzer disconnected.", "ZALVITEC Analyzer", MessageBoxButton.OK, MessageBoxImage.Warning);
+                StartMonitor();
             }
         }
 
@@ -855,6 +885,7 @@ namespace RalvaRio
             catch (Exception)
             {
                 MessageBox.Show("USB connection lost. Analyzer disconnected.", "ZALVITEC Analyzer", MessageBoxButton.OK, MessageBoxImage.Warning);
+                StartMonitor();
             }
         }
 

@@ -34,6 +34,7 @@ namespace RalvaRio
             catch (Exception ex)
             {
                 System.Windows.MessageBox.Show("USB connection lost. Analyzer disconnected.", "ML4066 Analyzer", System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Warning);
+                StartMonitor();
             }
         }
 
@@ -53,6 +54,7 @@ namespace RalvaRio
             catch (Exception ex)
             {
                 System.Windows.MessageBox.Show("USB connection lost. Analyzer disconnected.", "ML4066 Analyzer", System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Warning);
+                StartMonitor();
             }
         }
 
@@ -171,16 +173,17 @@ namespace RalvaRio
             catch (Exception ex)
             {
                 // This runs on the worker thread, so any exception, including a failed conversion
-                // or a bad index, shows up as a lost USB connection.
+                // or a bad index, shows up as a lost USB connection. The monitor is restarted.
                 System.Windows.MessageBox.Show("USB connection lost. Analyzer disconnected.", "ML4066 Analyzer", System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Warning);
+                StartMonitor();
             }
         }
 
         private void Bw_ProgressChanged(object sender, ProgressChangedEventArgs e)
         {
-            // The label comes from the combo box's current selection, not from the index the
-            // worker captured, so changing the selection during a scan relabels the curve.
-            switch ((byte)cb_vcc.SelectedIndex)
+            // The label comes from the rail index the worker captured, so the curve keeps the name
+            // of the rail it was measured on.
+            switch (indexVCCtype)
             {
                 case 0: //VCCTX
                     var dataVCCTX = (List<double[]>)e.UserState;

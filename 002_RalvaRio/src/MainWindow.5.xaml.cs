@@ -79,10 +79,10 @@ namespace RalvaRio
                 }
                 catch (Exception)
                 {
-                    // Any exception ends the monitor loop permanently, and no further pings are
-                    // sent.
+                    // Any exception is taken as a lost connection: the loop goes idle, and keeps
+                    // acknowledging StopMonitor, until the analyzer is connected again.
                     System.Windows.MessageBox.Show("USB connection lost. Analyzer disconnected.", "ZALVITEC Analyzer", MessageBoxButton.OK, MessageBoxImage.Warning);
-                    break;
+                    isConnected = false;
                 }
             }
         }
@@ -108,8 +108,10 @@ namespace RalvaRio
         private void StopMonitor()
         {
             // The monitor thread checks requestSleep only at the top of each pass, so a ping
-            // already in progress finishes before the thread acknowledges. The bus is free only
-            // after threadIsSleep becomes true.
+            // already in progress finishes before the thread acknowledges. threadIsSleep is
+            // cleared first, so an acknowledgement left from an idle period does not count; the
+            // bus is free only after the thread sets it true again.
+            threadIsSleep = false;
             requestSleep = true;
             while (threadIsSleep == false)  //Loop until the monitor thread sets threadIsSleep
             {
@@ -131,12 +133,21 @@ namespace RalvaRio
         /// </summary>
         public void msaGrid_CellValueChanged(object sender, System.Windows.Forms.DataGridViewCellEventArgs e)
         {
+            // A hex-column edit that is not one byte in hex is refused, and the cell gets back the
+            // value msaTable holds.
+            byte value;
+            if (e.ColumnIndex == 1 && !byte.TryParse(msaGrid[1, e.RowIndex].Value.ToString(), System.Globalization.NumberStyles.HexNumber, null, out value))
+            {
+                MessageBox.Show("Invalid value inputed.", "ZALVITEC Analyzer", MessageBoxButton.OK, MessageBoxImage.Exclamation);
+                msaGrid[1, e.RowIndex].Value = msaTable.Rows[e.RowIndex][1];
+                return;
+            }
             // The grid edit is first copied into msaTable, which is the buffer that the save and
             // write-to-hardware paths read from.
             msaTable.Rows[e.RowIndex][e.ColumnIndex] = msaGrid[e.ColumnIndex, e.RowIndex].Value.ToString();
 
-            // Only a hex-column edit regenerates the decimal and ASCII columns. The cell must hold
-            // valid hex, or int.Parse throws. For example, "41" becomes 65 and 'A'.
+            // Only a hex-column edit regenerates the decimal and ASCII columns. For example, "41"
+            // becomes 65 and 'A'.
             if (e.ColumnIndex == 1) //Byte Hex
             {
                 msaGrid[2, e.RowIndex].Value = int.Parse(msaTable.Rows[e.RowIndex][e.ColumnIndex].ToString(), System.Globalization.NumberStyles.HexNumber); //Byte Dec
@@ -156,12 +167,18 @@ namespace RalvaRio
                     return;
                 }
 
+                // The sample count comes from the text box, and a non-numeric or negative entry
+                // is refused before any capture starts.
+                UInt32 n;
+                if (!UInt32.TryParse(txt_nb_samples.Text, out n))
+                {
+                    MessageBox.Show("Invalid value inputed.", "ZALVITEC Analyzer", MessageBoxButton.OK, MessageBoxImage.Exclamation);
+                    return;
+                }
+
                 Cursor = System.Windows.Input.Cursors.Wait;
                 StopMonitor();
 
-                // The sample count comes from the text box, and a non-numeric or negative entry
-                // throws before any capture starts.
-                UInt32 n = Convert.ToUInt32(txt_nb_samples.Text);
                 scl = new double[n];
                 sda = new double[n];
                 tempsda = new UInt16[n];
@@ -211,9 +228,9 @@ namespace RalvaRio
                 }
 
                 //Export the waveforms to text files
-                var filestreamSCL = new FileStream("i2cSCL.txt", FileMode.OpenOrCreate, FileAccess.Write, FileShare.ReadWrite);
-                var filestreamSDA = new FileStream("i2cSDA.txt", FileMode.OpenOrCreate, FileAccess.Write, FileShare.ReadWrite);
-                var filestreamX = new FileStream("i2cX.txt", FileMode.OpenOrCreate, FileAccess.Write, FileShare.ReadWrite);
+                var filestreamSCL = new FileStream("i2cSCL.txt", FileMode.Create, FileAccess.Write, FileShare.ReadWrite);
+                var filestreamSDA = new FileStream("i2cSDA.txt", FileMode.Create, FileAccess.Write, FileShare.ReadWrite);
+                var filestreamX = new FileStream("i2cX.txt", FileMode.Create, FileAccess.Write, FileShare.ReadWrite);
                 using (StreamWriter sr = new StreamWriter(filestreamSDA))
                     for (int i = 0; i < n; i++)
                     {
@@ -262,14 +279,14 @@ namespace RalvaRio
                     sciChartI2C.UpdateScichartView(0);
                 }
                 Cursor = System.Windows.Input.Cursors.Arrow;
-                // The monitor restarts only on success. If an exception occurs, the wait cursor
-                // stays and the monitor remains paused.
                 StartMonitor();
             }
 
             catch (Exception)
             {
                 MessageBox.Show("USB connection lost. Analyzer disconnected.", "ZALVITEC Analyzer", MessageBoxButton.OK, MessageBoxImage.Warning);
+                Cursor = System.Windows.Input.Cursors.Arrow;
+                StartMonitor();
             }
         }
 
@@ -283,9 +300,14 @@ namespace RalvaRio
                 MessageBox.Show("Board not connected.", "Analyser connection", MessageBoxButton.OK, MessageBoxImage.Exclamation);
                 return;
             }
+            UInt32 n;
+            if (!UInt32.TryParse(txt_nb_samples.Text, out n))
+            {
+                MessageBox.Show("Invalid value inputed.", "ZALVITEC Analyzer", MessageBoxButton.OK, MessageBoxImage.Exclamation);
+                return;
+            }
             Cursor = System.Windows.Input.Cursors.Wait;
             StopMonitor();
-            UInt32 n = Convert.ToUInt32(txt_nb_samples.Text);
             double[] scl = new double[n];
             double[] sda = new double[n];
             UInt16[] tempsda = new UInt16[n];
@@ -332,9 +354,9 @@ namespace RalvaRio
             }
 
             //Export the waveforms to text files
-            var filestreamSCL = new FileStream("i2cSCL.txt", FileMode.OpenOrCreate, FileAccess.Write, FileShare.ReadWrite);
-            var filestreamSDA = new FileStream("i2cSDA.txt", FileMode.OpenOrCreate, FileAccess.Write, FileShare.ReadWrite);
-            var filestreamX = new FileStream("i2cX.txt", FileMode.OpenOrCreate, FileAccess.Write, FileShare.ReadWrite);
+            var filestreamSCL = new FileStream("i2cSCL.txt", FileMode.Create, FileAccess.Write, FileShare.ReadWrite);
+            var filestreamSDA = new FileStream("i2cSDA.txt", FileMode.Create, FileAccess.Write, FileShare.ReadWrite);
+            var filestreamX = new FileStream("i2cX.txt", FileMode.Create, FileAccess.Write, FileShare.ReadWrite);
             using (StreamWriter sr = new StreamWriter(filestreamSDA))
                 for (int i = 0; i < n; i++)
                 {
@@ -830,13 +852,13 @@ namespace RalvaRio
             int j = 0;
             for (int i = 0; i < 640; i++)
             {
-                // Exactly 640 data lines are expected. A shorter file makes ReadLine return null,
-                // which throws here.
-                values = reader.ReadLine().Split(',');
+                // Exactly 640 data lines are expected. A missing line or hex field counts as a
+                // non-hex value below.
+                values = (reader.ReadLine() ?? "").Split(',');
 
                 // The "0x" prefix written by the save routine is stripped before parsing. A
                 // non-hex value aborts the load, but rows already read stay changed.
-                msaTable.Rows[j][1] = values[1].Remove(0, 2);
+                msaTable.Rows[j][1] = values.Length > 1 && values[1].Length > 1 ? values[1].Remove(0, 2) : "";
                 if (!int.TryParse(msaTable.Rows[j][1].ToString(), System.Globalization.NumberStyles.HexNumber, culture, out parsedValue))
                 {
                     System.Windows.MessageBox.Show("Invalid File format.", "Error", MessageBoxButton.OK, MessageBoxImage.Error);

@@ -102,10 +102,9 @@ namespace RalvaRio
                 return (false);
             }
 
-            // Only empty text is rejected before parsing. Callers pass decimal text, because
-            // non-numeric text makes Convert throw instead of returning false.
-            value = System.Convert.ToInt32(textEntry);
-            if ((value < 0) || (value > 255))
+            // Callers pass decimal text; text that is not a whole number is rejected like an
+            // address out of range.
+            if (!int.TryParse(textEntry, out value) || (value < 0) || (value > 255))
             {
                 return (false);
             }
@@ -213,13 +212,12 @@ namespace RalvaRio
             byte dta = 0;
             string aRange = tb_ByteAddressDecimal.Text;
             // At least two characters are required, and only the first two are written as hex:
-            // "1F3" writes 0x1F.
-            if (tb_SingleByteHexadecimal.Text.Length > 1)
+            // "1F3" writes 0x1F. Two characters that are not hex count as insufficient data.
+            if (tb_SingleByteHexadecimal.Text.Length > 1 && byte.TryParse(tb_SingleByteHexadecimal.Text.Substring(0, 2), System.Globalization.NumberStyles.HexNumber, null, out dta))
             {
                 if (VerifyAddress(ref aRange))
                 {
                     adr = Convert.ToByte(Convert.ToInt32(tb_ByteAddressDecimal.Text));
-                    dta = Convert.ToByte(Convert.ToUInt32(tb_SingleByteHexadecimal.Text.Substring(0, 2), 16));
                     if (devId == 0 || devId == 1 || devId == 3 || devId == 4)
                     {
                         if (cb_i2c.SelectedIndex == (int)ANALYZERSTATE.INITIATOR)
@@ -298,7 +296,9 @@ namespace RalvaRio
                             }
                             else
                             {
-                                return;
+                                // With no bus mode selected the range read ends here, and the
+                                // monitor is restarted below.
+                                break;
                             }
                         }
                         disp_str = string.Format("{0,5:000}", adr_cur);

@@ -442,9 +442,21 @@ namespace RalvaRio
             {
                 if (isRunningVccScan == false)
                 {
-                    UpdateParamsForBW();
-                    // RunWorkerAsync throws if the worker is still busy. A quick stop-then-start
-                    // can hit this, because CancelAsync only requests cancellation.
+                    // CancelAsync only requests cancellation, so after a quick stop-then-start the
+                    // worker may still be busy; the click is then ignored, as RunWorkerAsync would
+                    // throw.
+                    if (measurementWorker.IsBusy)
+                        return;
+                    // A sample count that is not a number from 0 to 65535 starts no scan.
+                    try
+                    {
+                        UpdateParamsForBW();
+                    }
+                    catch (Exception)
+                    {
+                        MessageBox.Show("Invalid value inputed.", "ZALVITEC Analyzer", MessageBoxButton.OK, MessageBoxImage.Exclamation);
+                        return;
+                    }
                     measurementWorker.RunWorkerAsync();
                     isRunningVccScan = true;
                     btn_vcc.Content = "Stop VCC Scan";
@@ -470,16 +482,16 @@ namespace RalvaRio
             }
 
             double res_clk = 0;
-            // This runs outside the try block. A non-numeric value, or one above 65535, throws
-            // before the monitor is stopped and is not caught here.
-            ushort nsamples = Convert.ToUInt16(txt_vccSamples.Text);
-            ushort[] data = new ushort[nsamples];
-            double[] time_Index = new double[nsamples];
-            double[] amp_Index = new double[nsamples];
-            byte dev_obj = (byte)cb_vcc.SelectedIndex;
 
             try
             {
+                // A non-numeric value, or one above 65535, throws before the monitor is stopped.
+                ushort nsamples = Convert.ToUInt16(txt_vccSamples.Text);
+                ushort[] data = new ushort[nsamples];
+                double[] time_Index = new double[nsamples];
+                double[] amp_Index = new double[nsamples];
+                byte dev_obj = (byte)cb_vcc.SelectedIndex;
+
                 StopMonitor();
 
                 // The status read is made before configuring. Its res_clk is then overwritten by
@@ -530,6 +542,10 @@ namespace RalvaRio
 
             }
 
+            catch (FormatException)
+            {
+                MessageBox.Show("Invalid value inputed.", "ZALVITEC Analyzer", MessageBoxButton.OK, MessageBoxImage.Exclamation);
+            }
             catch (Exception)
             {
                 MessageBox.Show("USB connection lost. Analyzer disconnected.", "ZALVITEC Analyzer", MessageBoxButton.OK, MessageBoxImage.Exclamation);
@@ -550,201 +566,212 @@ namespace RalvaRio
                 return;
             }
 
-            StopMonitor();
-
-            if (devId == 0 || devId == 1)
+            try
             {
-                byte ModPrsL = 0, IntL = 0, LPMode = 0, ResetL = 0, ModSelL = 0;
-                byte PinModPrsL = 0, PinIntL = 0, PinLPMode = 0, PinResetL = 0, PinModSelL = 0;
+                StopMonitor();
 
-                // The existing pin modes are captured first, so they can be written back after the
-                // read.
-                wrapper.Sig_Mode_Status(0, ref PinModPrsL);
-                wrapper.Sig_Mode_Status(1, ref PinIntL);
-                wrapper.Sig_Mode_Status(2, ref PinLPMode);
-                wrapper.Sig_Mode_Status(3, ref PinResetL);
-                wrapper.Sig_Mode_Status(4, ref PinModSelL);
+                if (devId == 0 || devId == 1)
+                {
+                    byte ModPrsL = 0, IntL = 0, LPMode = 0, ResetL = 0, ModSelL = 0;
+                    byte PinModPrsL = 0, PinIntL = 0, PinLPMode = 0, PinResetL = 0, PinModSelL = 0;
 
-                // Mode 1 is used for reading under devId 0 and 1, while devId 3 uses mode 2. Pins
-                // must be in that mode before Sig_Read.
-                wrapper.Sig_Mode(0, 1);
-                wrapper.Sig_Mode(1, 1);
-                wrapper.Sig_Mode(2, 1);
-                wrapper.Sig_Mode(3, 1);
-                wrapper.Sig_Mode(4, 1);
+                    // The existing pin modes are captured first, so they can be written back after the
+                    // read.
+                    wrapper.Sig_Mode_Status(0, ref PinModPrsL);
+                    wrapper.Sig_Mode_Status(1, ref PinIntL);
+                    wrapper.Sig_Mode_Status(2, ref PinLPMode);
+                    wrapper.Sig_Mode_Status(3, ref PinResetL);
+                    wrapper.Sig_Mode_Status(4, ref PinModSelL);
 
-
-                wrapper.Sig_Read(0, ref ModPrsL);
-                wrapper.Sig_Read(1, ref IntL);
-                wrapper.Sig_Read(2, ref LPMode);
-                wrapper.Sig_Read(3, ref ResetL);
-                wrapper.Sig_Read(4, ref ModSelL);
+                    // Mode 1 is used for reading under devId 0 and 1, while devId 3 uses mode 2. Pins
+                    // must be in that mode before Sig_Read.
+                    wrapper.Sig_Mode(0, 1);
+                    wrapper.Sig_Mode(1, 1);
+                    wrapper.Sig_Mode(2, 1);
+                    wrapper.Sig_Mode(3, 1);
+                    wrapper.Sig_Mode(4, 1);
 
 
-                // Any nonzero reading lights the lamp red. The slider below uses only bit 0, so a
-                // reading of 2 gives a red lamp but a slider value of 0.
-                if (ModPrsL > 0)
-                {
-                    elps_modprs.Fill = System.Windows.Media.Brushes.Red;
-                }
-
-                else
-                {
-                    elps_modprs.Fill = System.Windows.Media.Brushes.LightGray;
-                }
-
-                if (IntL > 0)
-                {
-                    elps_intl.Fill = System.Windows.Media.Brushes.Red;
-                }
-                else
-                {
-                    elps_intl.Fill = System.Windows.Media.Brushes.LightGray;
-                }
-
-                if (LPMode > 0)
-                {
-                    elps_lpmode.Fill = System.Windows.Media.Brushes.Red;
-                }
-                else
-                {
-                    elps_lpmode.Fill = System.Windows.Media.Brushes.LightGray;
-                }
-
-                if (ResetL > 0)
-                {
-                    elps_reset.Fill = System.Windows.Media.Brushes.Red;
-                }
-                else
-                {
-                    elps_reset.Fill = System.Windows.Media.Brushes.LightGray;
-                }
-
-                if (ModSelL > 0)
-                {
-                    elps_modsel.Fill = System.Windows.Media.Brushes.Red;
-                }
-                else
-                {
-                    elps_modsel.Fill = System.Windows.Media.Brushes.LightGray;
-                }
-                //1
-                if (IsBitSet(ModPrsL, BITS.BIT0))
-                {
-                    s_ModPrsL.Value = 1;
-                }
-                else
-                {
-                    s_ModPrsL.Value = 0;
-                }
-
-                //2
-                if (IsBitSet(IntL, BITS.BIT0))
-                {
-                    s_IntL.Value = 1;
-                }
-                else
-                {
-                    s_IntL.Value = 0;
-                }
-
-                //3
-                if (IsBitSet(LPMode, BITS.BIT0))
-                {
-                    s_LPMode.Value = 1;
-                }
-                else
-                {
-                    s_LPMode.Value = 0;
-                }
-
-                //4
-                if (IsBitSet(ResetL, BITS.BIT0))
-                {
-                    s_ResetL.Value = 1;
-                }
-                else
-                {
-                    s_ResetL.Value = 0;
-                }
-
-                //5
-                if (IsBitSet(ModSelL, BITS.BIT0))
-                {
-                    s_ModSelL.Value = 1;
-                }
-                else
-                {
-                    s_ModSelL.Value = 0;
-                }
+                    wrapper.Sig_Read(0, ref ModPrsL);
+                    wrapper.Sig_Read(1, ref IntL);
+                    wrapper.Sig_Read(2, ref LPMode);
+                    wrapper.Sig_Read(3, ref ResetL);
+                    wrapper.Sig_Read(4, ref ModSelL);
 
 
-                wrapper.Sig_Mode(0, PinModPrsL);
-                wrapper.Sig_Mode(1, PinIntL);
-                wrapper.Sig_Mode(2, PinLPMode);
-                wrapper.Sig_Mode(3, PinResetL);
-                wrapper.Sig_Mode(4, PinModSelL);
+                    // Any nonzero reading lights the lamp red. The slider below uses only bit 0, so a
+                    // reading of 2 gives a red lamp but a slider value of 0.
+                    if (ModPrsL > 0)
+                    {
+                        elps_modprs.Fill = System.Windows.Media.Brushes.Red;
+                    }
+
+                    else
+                    {
+                        elps_modprs.Fill = System.Windows.Media.Brushes.LightGray;
+                    }
+
+                    if (IntL > 0)
+                    {
+                        elps_intl.Fill = System.Windows.Media.Brushes.Red;
+                    }
+                    else
+                    {
+                        elps_intl.Fill = System.Windows.Media.Brushes.LightGray;
+                    }
+
+                    if (LPMode > 0)
+                    {
+                        elps_lpmode.Fill = System.Windows.Media.Brushes.Red;
+                    }
+                    else
+                    {
+                        elps_lpmode.Fill = System.Windows.Media.Brushes.LightGray;
+                    }
+
+                    if (ResetL > 0)
+                    {
+                        elps_reset.Fill = System.Windows.Media.Brushes.Red;
+                    }
+                    else
+                    {
+                        elps_reset.Fill = System.Windows.Media.Brushes.LightGray;
+                    }
+
+                    if (ModSelL > 0)
+                    {
+                        elps_modsel.Fill = System.Windows.Media.Brushes.Red;
+                    }
+                    else
+                    {
+                        elps_modsel.Fill = System.Windows.Media.Brushes.LightGray;
+                    }
+                    // The modes are written back before the sliders are set, since a slider that
+                    // moves drives its pin.
+                    wrapper.Sig_Mode(0, PinModPrsL);
+                    wrapper.Sig_Mode(1, PinIntL);
+                    wrapper.Sig_Mode(2, PinLPMode);
+                    wrapper.Sig_Mode(3, PinResetL);
+                    wrapper.Sig_Mode(4, PinModSelL);
+
+                    //1
+                    if (IsBitSet(ModPrsL, BITS.BIT0))
+                    {
+                        s_ModPrsL.Value = 1;
+                    }
+                    else
+                    {
+                        s_ModPrsL.Value = 0;
+                    }
+
+                    //2
+                    if (IsBitSet(IntL, BITS.BIT0))
+                    {
+                        s_IntL.Value = 1;
+                    }
+                    else
+                    {
+                        s_IntL.Value = 0;
+                    }
+
+                    //3
+                    if (IsBitSet(LPMode, BITS.BIT0))
+                    {
+                        s_LPMode.Value = 1;
+                    }
+                    else
+                    {
+                        s_LPMode.Value = 0;
+                    }
+
+                    //4
+                    if (IsBitSet(ResetL, BITS.BIT0))
+                    {
+                        s_ResetL.Value = 1;
+                    }
+                    else
+                    {
+                        s_ResetL.Value = 0;
+                    }
+
+                    //5
+                    if (IsBitSet(ModSelL, BITS.BIT0))
+                    {
+                        s_ModSelL.Value = 1;
+                    }
+                    else
+                    {
+                        s_ModSelL.Value = 0;
+                    }
+
+
+                }
+
+                // For devId 3, only pins 0 and 1 are switched and restored. Pins 2 and 3 are read in
+                // whatever mode they are already in.
+                if (devId == 3)
+                {
+                    byte RST = 0, INTL = 0, LPW = 0, PRS = 0;
+                    byte prst = 0, pints = 0;
+
+                    wrapper.Sig_Mode_Status(0, ref prst);
+                    wrapper.Sig_Mode_Status(1, ref pints);
+
+                    wrapper.Sig_Mode(0, 2);
+                    wrapper.Sig_Mode(1, 2);
+
+                    wrapper.Sig_Read(0, ref RST);
+                    wrapper.Sig_Read(1, ref INTL);
+                    wrapper.Sig_Read(2, ref LPW);
+                    wrapper.Sig_Read(3, ref PRS);
+
+                    if (INTL > 0)
+                    {
+                        elps_INTL.Fill = System.Windows.Media.Brushes.Red;
+                    }
+
+                    else
+                    {
+                        elps_INTL.Fill = System.Windows.Media.Brushes.LightGray;
+                    }
+
+                    if (LPW > 0)
+                    {
+                        elps_LPWn.Fill = System.Windows.Media.Brushes.Red;
+                    }
+
+                    else
+                    {
+                        elps_LPWn.Fill = System.Windows.Media.Brushes.LightGray;
+                    }
+
+                    if (PRS > 0)
+                    {
+                        elps_PRSn.Fill = System.Windows.Media.Brushes.Red;
+                    }
+                    else
+                    {
+                        elps_PRSn.Fill = System.Windows.Media.Brushes.LightGray;
+                    }
+
+                    if (RST > 0)
+                    {
+                        elps_RSTn.Fill = System.Windows.Media.Brushes.Red;
+                    }
+                    else
+                    {
+                        elps_RSTn.Fill = System.Windows.Media.Brushes.LightGray;
+                    }
+                    wrapper.Sig_Mode(0, prst);
+                    wrapper.Sig_Mode(1, pints);
+                }
+                StartMonitor();
             }
-
-            // For devId 3, only pins 0 and 1 are switched and restored. Pins 2 and 3 are read in
-            // whatever mode they are already in.
-            if (devId == 3)
+            catch (Exception)
             {
-                byte RST = 0, INTL = 0, LPW = 0, PRS = 0;
-                byte prst = 0, pints = 0;
-
-                wrapper.Sig_Mode_Status(0, ref prst);
-                wrapper.Sig_Mode_Status(1, ref pints);
-
-                wrapper.Sig_Mode(0, 2);
-                wrapper.Sig_Mode(1, 2);
-
-                wrapper.Sig_Read(0, ref RST);
-                wrapper.Sig_Read(1, ref INTL);
-                wrapper.Sig_Read(2, ref LPW);
-                wrapper.Sig_Read(3, ref PRS);
-
-                if (INTL > 0)
-                {
-                    elps_INTL.Fill = System.Windows.Media.Brushes.Red;
-                }
-
-                else
-                {
-                    elps_INTL.Fill = System.Windows.Media.Brushes.LightGray;
-                }
-
-                if (LPW > 0)
-                {
-                    elps_LPWn.Fill = System.Windows.Media.Brushes.Red;
-                }
-
-                else
-                {
-                    elps_LPWn.Fill = System.Windows.Media.Brushes.LightGray;
-                }
-
-                if (PRS > 0)
-                {
-                    elps_PRSn.Fill = System.Windows.Media.Brushes.Red;
-                }
-                else
-                {
-                    elps_PRSn.Fill = System.Windows.Media.Brushes.LightGray;
-                }
-
-                if (RST > 0)
-                {
-                    elps_RSTn.Fill = System.Windows.Media.Brushes.Red;
-                }
-                else
-                {
-                    elps_RSTn.Fill = System.Windows.Media.Brushes.LightGray;
-                }
-                wrapper.Sig_Mode(0, prst);
-                wrapper.Sig_Mode(1, pints);
+                MessageBox.Show("USB connection lost. Analyzer disconnected.", "ZALVITEC Analyzer", MessageBoxButton.OK, MessageBoxImage.Exclamation);
+                StartMonitor();
             }
-            StartMonitor();
         }
 
         /// <summary>
@@ -823,7 +850,7 @@ namespace RalvaRio
 
                 // The speed is converted before VerifySpeed runs. Non-numeric text, or text above
                 // 65535, raises FormatException or OverflowException, and OverflowException falls
-                // into the generic "USB lost" catch.
+                // into the generic "USB lost" catch. Every way out restarts the monitor.
                 ushort i2csCfg = Convert.ToUInt16(txt_speed.Text);
                 string i2csCfgString = txt_speed.Text;
 
@@ -831,6 +858,7 @@ namespace RalvaRio
                 {
                     txt_speed.Text = "";
                     MessageBox.Show("Speed Required: From 0 to 400 KHz", "ML Analyzer", MessageBoxButton.OK, MessageBoxImage.Hand);
+                    StartMonitor();
                     return;
                 }
 
@@ -842,6 +870,7 @@ namespace RalvaRio
                 {
                     txt_clkstretch.Text = "";
                     MessageBox.Show("Clock stretching Required: From 0 to 3000 us", "ML Analyzer", MessageBoxButton.OK, MessageBoxImage.Hand);
+                    StartMonitor();
                     return;
                 }
 
@@ -863,16 +892,17 @@ namespace RalvaRio
                 {
                     MessageBox.Show("Clock Stretching not enabled", "ML Analyzer", MessageBoxButton.OK, MessageBoxImage.Hand);
                 }
-                // Every early return above skips StartMonitor, which leaves the monitor stopped.
                 StartMonitor();
             }
             catch (FormatException)
             {
                 MessageBox.Show("Invalid value inputed.", "ZALVITEC Analyzer", MessageBoxButton.OK, MessageBoxImage.Exclamation);
+                StartMonitor();
             }
             catch
             {
                 MessageBox.Show("USB connection lost. Analyzer disconnected.", "ZALVITEC Analyzer", MessageBoxButton.OK, MessageBoxImage.Exclamation);
+                StartMonitor();
             }
         }
 
@@ -929,6 +959,7 @@ namespace RalvaRio
                 {
                     txt_Slaveclkstretch.Text = "";
                     MessageBox.Show("Clock stretching Required: From 0 to 225 us", "ML Analyzer", MessageBoxButton.OK, MessageBoxImage.Hand);
+                    StartMonitor();
                     return;
                 }
 
@@ -952,10 +983,12 @@ namespace RalvaRio
             catch (FormatException)
             {
                 MessageBox.Show("Invalid value inputed.", "ZALVITEC Analyzer", MessageBoxButton.OK, MessageBoxImage.Exclamation);
+                StartMonitor();
             }
             catch
             {
                 MessageBox.Show("USB connection lost. Analyzer disconnected.", "ZALVITEC Analyzer", MessageBoxButton.OK, MessageBoxImage.Exclamation);
+                StartMonitor();
             }
 
         }
@@ -1029,9 +1062,18 @@ namespace RalvaRio
 
             StopMonitor();
 
-            // The text is parsed as hex, so "A2" gives 0xA2. Text that is not hex, or values above
-            // FF, throw. There is no catch here, and StopMonitor has already run.
-            slaveAdd = Convert.ToByte(tbox_slaveadd.Text.Trim(), 16);
+            // The text is parsed as hex, so "A2" gives 0xA2. Text that is not hex, or a value above
+            // FF, is refused and the address stays as it was.
+            try
+            {
+                slaveAdd = Convert.ToByte(tbox_slaveadd.Text.Trim(), 16);
+            }
+            catch (Exception)
+            {
+                MessageBox.Show("Invalid value inputed.", "ZALVITEC Analyzer", MessageBoxButton.OK, MessageBoxImage.Exclamation);
+                StartMonitor();
+                return;
+            }
 
             if (tbox_slaveadd.Text.Trim() == "A0" || tbox_slaveadd.Text.Trim() == "a0")
             {

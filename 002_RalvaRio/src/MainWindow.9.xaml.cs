@@ -89,11 +89,10 @@ namespace RalvaRio {
 
             string TextBox = tb_ByteAddressDecimal1.Text;
             // At least two hex characters are required. Only the first two are used, so "A5FF"
-            // writes 0xA5.
-            if (tb_SingleByteHexadecimal1.Text.Length > 1) {
+            // writes 0xA5. Two characters that are not hex count as insufficient data.
+            if (tb_SingleByteHexadecimal1.Text.Length > 1 && byte.TryParse(tb_SingleByteHexadecimal1.Text.Substring(0, 2), System.Globalization.NumberStyles.HexNumber, null, out Data)) {
                 if (VerifyAddress(ref TextBox) == true) {
                     Add = (Convert.ToByte(Convert.ToInt32(tb_ByteAddressDecimal1.Text)));
-                    Data = System.Convert.ToByte(System.Convert.ToUInt32(tb_SingleByteHexadecimal1.Text.Substring(0, 2), 16));
 
                     if (cb_i2c.SelectedIndex == 1) {
                         // The page is selected through byte 127 before the data write, so the data
@@ -181,9 +180,9 @@ namespace RalvaRio {
                             wrapper.I2C_Slave_EEPROM_Read(Convert.ToByte(Address_int), ref RxData, slaveAdd);
                             System.Threading.Thread.Sleep(10);
                         } else {
-                            // With no bus mode selected, this return skips the softwarePause reset
-                            // and StartMonitor below.
-                            return;
+                            // With no bus mode selected the range read ends here; softwarePause is
+                            // reset and the monitor restarted below.
+                            break;
                         }
                         // Fixed-width fields here are what b_SaveMultiByteSFP_Click turns into CSV
                         // columns by collapsing the spaces. A changed layout changes the saved
@@ -358,11 +357,11 @@ namespace RalvaRio {
                             }
                         }
                     }
-                    // With no page chosen, this returns without rebinding the grid or restarting
-                    // the monitor.
+                    // With no page chosen, this returns without rebinding the grid.
                     if (combo_pages.SelectedIndex == -1) {
                         System.Windows.Forms.MessageBox.Show("Select a memory value from the drop down list.", "SFP Analyzer",
                             System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Information);
+                        StartMonitor();
                         return;
                     }
 
@@ -409,10 +408,12 @@ namespace RalvaRio {
                         if (combo_pagesSlave.SelectedIndex == -1) {
                             System.Windows.Forms.MessageBox.Show("Select a memory value from the drop down list.", "SFP Analyzer",
                                             System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Information);
+                            StartMonitor();
                             return;
                         }
 
                     } else {
+                        StartMonitor();
                         return;
                     }
                 }
@@ -427,6 +428,7 @@ namespace RalvaRio {
 
             } catch (Exception) {
                 MessageBox.Show("USB connection lost. Analyzer disconnected.", "ML4066 Analyzer", MessageBoxButton.OK, MessageBoxImage.Warning);
+                StartMonitor();
             }
 
         }
@@ -456,19 +458,21 @@ namespace RalvaRio {
             sr.ReadLine();
 
             int b = 0;
-            // Exactly 512 data rows are read, one per table row. The file must hold at least that
-            // many.
+            // Exactly 512 data rows are read, one per table row. A missing row or hex field
+            // counts as a hex field that does not parse.
             for (int i = 0; i < 512; i++) {
-                Line = sr.ReadLine().Split(',');
+                Line = (sr.ReadLine() ?? "").Split(',');
 
                 // Remove(0, 2) strips the "0x" prefix written on save, so "0x1F" is stored as
                 // "1F".
-                msaTable.Rows[b][1] = Line[1].Remove(0, 2);
+                msaTable.Rows[b][1] = Line.Length > 1 && Line[1].Length > 1 ? Line[1].Remove(0, 2) : "";
                 // The first row whose hex field does not parse aborts the load. Rows before it
                 // have already been changed in msaTable.
                 if (!int.TryParse(msaTable.Rows[b][1].ToString(), System.Globalization.NumberStyles.HexNumber, InvariantCulture, out Tempvalue)) {
                     sr.Close();
                     MessageBox.Show("Invalid File format.", "Error", MessageBoxButton.OK, MessageBoxImage.Error);
+                    StartMonitor();
+                    softwarePause = false;
                     return;
                 }
                 msaTable.Rows[b][2] = int.Parse(msaTable.Rows[b][1].ToString(),
@@ -733,6 +737,14 @@ namespace RalvaRio {
                 elps_RxLos.Fill = System.Windows.Media.Brushes.LightGray;
             }
 
+            // The saved modes are restored after all pins are read and before the sliders
+            // are set, since a slider that moves drives its pin.
+            wrapper.Sig_Mode(0, OEMode);
+            wrapper.Sig_Mode(1, CPModePullUp);
+            wrapper.Sig_Mode(2, CPModeNoPU);
+            wrapper.Sig_Mode(3, RXSMode);
+            wrapper.Sig_Mode(4, RXSinkPullDown);
+            wrapper.Sig_Mode(5, RXSinkNoPD);
 
             if (IsBitSet(TXFault, BITS.BIT0)) {
                 s_txfault.Value = 1;
@@ -767,14 +779,6 @@ namespace RalvaRio {
             } else {
                 s_txdis.Value = 0;
             }
-
-            // The saved modes are restored after all pins are read.
-            wrapper.Sig_Mode(0, OEMode);
-            wrapper.Sig_Mode(1, CPModePullUp);
-            wrapper.Sig_Mode(2, CPModeNoPU);
-            wrapper.Sig_Mode(3, RXSMode);
-            wrapper.Sig_Mode(4, RXSinkPullDown);
-            wrapper.Sig_Mode(5, RXSinkNoPD);
 
             StartMonitor();
         }

@@ -186,7 +186,7 @@ namespace RalvaRio
             msaGrid.DefaultCellStyle.ForeColor = System.Drawing.Color.Black;
             msaGrid.DefaultCellStyle.SelectionBackColor = System.Drawing.Color.Gray;
 
-            // RowCount also sets how many rows the table gets, through the loop that reads
+            // RowCount also sets how many rows the table gets, through the loop below that reads
             // msaGrid.RowCount. It must stay at least 640, or the label loops will index rows that
             // do not exist.
             msaGrid.RowCount = 640;
