@@ -181,7 +181,7 @@ namespace RalvaRio
                 LineSeriesSCL.DataSeries = dataSeriesSDA;              
                 sciChartSurfaceI2C.RenderableSeries.Add(LineSeriesSCL);
             }
-            catch (Exception) { }
+            catch (Exception ex) { MessageBox.Show(ex.Message); }
         }
 
         public void DrawSDA(string name,double[] x, double[] y)
@@ -194,7 +194,7 @@ namespace RalvaRio
                 LineSeriesSDA.DataSeries = dataSeriesSDA;
                 sciChartSurfaceI2C.RenderableSeries.Add(LineSeriesSDA);
             }
-            catch (Exception) { }
+            catch (Exception ex) { MessageBox.Show(ex.Message); }
         }
 
         public void DrawSignal(string name, double[] x, double[] y)
@@ -287,7 +287,7 @@ namespace RalvaRio
                     dataSeriesStops.Append(stops[i], double.NaN);
                 }
                 // Writes the edge times to edges.txt in the working directory, one value per line.
-                using(StreamWriter sw = new StreamWriter(new FileStream("edges.txt",FileMode.OpenOrCreate,FileAccess.Write,FileShare.ReadWrite)))
+                using(StreamWriter sw = new StreamWriter(new FileStream("edges.txt",FileMode.Create,FileAccess.Write,FileShare.ReadWrite)))
                 {
                     for(int i=0;i<xAt1.Count;i++)
                     {
@@ -358,9 +358,9 @@ namespace RalvaRio
                     MessageBox.Show("No I2C Capture Detected", "I2C communication", MessageBoxButton.OK, MessageBoxImage.Exclamation);
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                MessageBox.Show("No I2C Capture Detected", "I2C communication", MessageBoxButton.OK, MessageBoxImage.Exclamation);
+                MessageBox.Show(ex.Message, "I2C communication", MessageBoxButton.OK, MessageBoxImage.Exclamation);
             }
         }
 
@@ -472,7 +472,7 @@ namespace RalvaRio
             // Add rows.
             foreach (var list in lists)
             {
-                table.Rows.Add(list);
+                table.Rows.Add(list.Cast<object>().ToArray());
             }
 
             return table;
@@ -489,11 +489,14 @@ namespace RalvaRio
              // Get position in logical coordinates
             xAxis.GetDataValue(pos.X);
             var yValue = yAxis.GetDataValue(pos.Y);
-            // The same two annotation objects are moved on every mouse move.
+            // The same two annotation objects are moved on every mouse move; each is added to the
+            // surface only once.
             this.horizAnn.Y1 = yValue;          // set position of annotations
-            this.sciChartSurfaceVCC.Annotations.Add(this.horizAnn);      // move the annotation
+            if (!this.sciChartSurfaceVCC.Annotations.Contains(this.horizAnn))
+                this.sciChartSurfaceVCC.Annotations.Add(this.horizAnn);      // move the annotation
             this.marker.Y1 = yValue;
-            this.sciChartSurfaceVCC.Annotations.Add(this.marker);
+            if (!this.sciChartSurfaceVCC.Annotations.Contains(this.marker))
+                this.sciChartSurfaceVCC.Annotations.Add(this.marker);
         }
         public void ClearAnnotations()
         {

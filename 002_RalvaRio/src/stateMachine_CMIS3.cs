@@ -304,11 +304,11 @@ namespace RalvaRio
 
             Thread.Sleep(300);
 
-            res = wrapper.Sig_Drive((Byte)((wrapper.type == AnalyzerType.XGSENSE_TCP) ? (Byte)XG_Pin.pm_reset : (Byte)C_Pin.pm_reset), ((Byte)1));
+            res &= wrapper.Sig_Drive((Byte)((wrapper.type == AnalyzerType.XGSENSE_TCP) ? (Byte)XG_Pin.pm_reset : (Byte)C_Pin.pm_reset), ((Byte)1));
             Thread.Sleep(5000);
 
-            // The read runs only if releasing reset succeeded. The results of the LPMode drive and
-            // of the low pulse are overwritten.
+            // The read runs only if both the low pulse and the release of reset succeeded. The
+            // result of the LPMode drive is only logged.
             if (res == true)
                 res = wrapper.I2C_Master_Read((Byte)0xA0, (Byte)3, ref ReadBuff);
 
@@ -376,6 +376,7 @@ namespace RalvaRio
                 // true, and -1 reports a failed drive.
                 res = wrapper.Sig_Drive((Byte)((wrapper.type == AnalyzerType.XGSENSE_TCP) ? (Byte)XG_Pin.pm_reset : (Byte)C_Pin.pm_reset), (Byte)0);
                 self.ReportProgress((res == true) ? 1 : -1, ModuleState.ResetS);
+                preFaultState = ModuleState.ResetS;
                 if (res == true)
                 {
                     // Polls at least once, then keeps polling until register 3 reads 0xFF or
@@ -531,13 +532,13 @@ namespace RalvaRio
                             {
                                 if (wrapper.type == AnalyzerType.QUALLAB || wrapper.type ==  AnalyzerType.QUALLAB_TCP)
                                 {
-                                    // Busy-polls register 1 until it reads 0x30 or 0x28, or until
-                                    // a read fails. This loop has no MaxDuration bound. Its time
-                                    // becomes the first part of elapsedTime.
+                                    // Busy-polls register 1 until it reads 0x30 or 0x28, until a
+                                    // read fails, or until MaxDuration ms pass. Its time becomes
+                                    // the first part of elapsedTime.
                                     res = wrapper.I2C_Master_Read((Byte)0xA0, (Byte)1, ref ReadBuff);
                                     timer = Stopwatch.StartNew();
                                     while (res == true & ReadBuff[0] != (Byte)0x30
-                                            & ReadBuff[0] != (Byte)0x28)
+                                            & ReadBuff[0] != (Byte)0x28 & timer.ElapsedMilliseconds < MaxDuration)
                                         res = wrapper.I2C_Master_Read((Byte)0xA0, (Byte)1, ref ReadBuff);
 
                                     timer.Stop();
@@ -660,12 +661,12 @@ namespace RalvaRio
                             {
                                 if (wrapper.type == AnalyzerType.QUALLAB || wrapper.type == AnalyzerType.QUALLAB_TCP)
                                 {
-                                        // Same unbounded wait on register 1 as in the low-power
-                                        // path. It is measured into elapsedTime.
+                                        // Same wait on register 1, bounded by MaxDuration, as in the
+                                        // low-power path. It is measured into elapsedTime.
                                         res = wrapper.I2C_Master_Read((Byte)0xA0, (Byte)1, ref ReadBuff);
                                         timer = Stopwatch.StartNew();
                                         while (res == true & ReadBuff[0] != (Byte)0x30
-                                                & ReadBuff[0] != (Byte)0x28)
+                                                & ReadBuff[0] != (Byte)0x28 & timer.ElapsedMilliseconds < MaxDuration)
                                             res = wrapper.I2C_Master_Read((Byte)0xA0, (Byte)1, ref ReadBuff);
 
                                         timer.Stop();
@@ -734,11 +735,13 @@ namespace RalvaRio
 
         /// <summary>
         /// The verify methods return false when the read fails, so a failed read counts as "not
-        /// yet" and polling goes on until the timeout. They write the shared ReadBuff field.
+        /// yet" and polling goes on until the timeout. Each reads into its own buffer, so a worker
+        /// polling here does not share the ReadBuff field with readInitialState.
         /// </summary>
         public bool verifyResetMode()
         {
             bool res = false;
+            Byte[] ReadBuff = new Byte[1];
 
             if (wrapper.I2C_Master_Read((Byte)0xA0, (Byte)3, ref ReadBuff) == true)
                 res = (ReadBuff[0] == (Byte)0xFF);
@@ -749,6 +752,7 @@ namespace RalvaRio
         public bool verifyLPMode()
         {
             bool res = false;
+            Byte[] ReadBuff = new Byte[1];
 
             if (wrapper.I2C_Master_Read((Byte)0xA0, (Byte)3, ref ReadBuff) == true)
                 res = ((ReadBuff[0] >> 1 == (Byte)1));
@@ -758,6 +762,7 @@ namespace RalvaRio
         public bool verifyModuleReady()
         {
             bool res = false;
+            Byte[] ReadBuff = new Byte[1];
 
             if (wrapper.I2C_Master_Read((Byte)0xA0, (Byte)3, ref ReadBuff) == true)
                 res = (ReadBuff[0] >> 1 == (Byte)3);
@@ -823,19 +828,24 @@ namespace RalvaRio
 
             string FilePath = saveFileDialog.FileName;
             TextRange allText = new TextRange(rtb_events.Document.ContentStart, rtb_events.Document.ContentEnd);
-            // Splitting on both '\r' and '\n' turns each CRLF into an empty entry, so the saved
-            // file gets extra blank lines.
-            string[] AllLines = allText.Text.Split(new char[] { '\r', '\n' });
+            // The event box separates its lines with CRLF, so each line is one entry.
+            string[] AllLines = allText.Text.Split(new string[] { "\r\n" }, StringSplitOptions.None);
             file = new FileStream(FilePath, FileMode.Create, System.IO.FileAccess.Write);
-            sw = new StreamWriter(file, System.Text.Encoding.UTF8);
-            // File layout: the save time, then the serial line, then every line of the event box.
-            sw.WriteLine(dt);
-            sw.WriteLine("Module:" + ModuleSN);
-            for (int i = 0; i < AllLines.Length; i++)
-                sw.WriteLine(AllLines[i]);
+            try
+            {
+                sw = new StreamWriter(file, System.Text.Encoding.UTF8);
+                // File layout: the save time, then the serial line, then every line of the event box.
+                sw.WriteLine(dt);
+                sw.WriteLine("Module:" + ModuleSN);
+                for (int i = 0; i < AllLines.Length; i++)
+                    sw.WriteLine(AllLines[i]);
 
-            sw.Flush();
-            file.Close();
+                sw.Flush();
+            }
+            finally
+            {
+                file.Close();
+            }
         }
 
         /// <summary>

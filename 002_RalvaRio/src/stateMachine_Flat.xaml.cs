@@ -378,23 +378,28 @@ namespace RalvaRio
 
 
                 TextRange textRange = new TextRange(rtb_events.Document.ContentStart, rtb_events.Document.ContentEnd);
-                // Splitting on '\r' and '\n' separately turns each CRLF into two entries, one of
-                // them empty, and both are written.
-                string[] lines = textRange.Text.Split(new char[] { '\r', '\n' });
+                // The event box separates its lines with CRLF, so each line is one entry.
+                string[] lines = textRange.Text.Split(new string[] { "\r\n" }, StringSplitOptions.None);
 
                 fs = new FileStream(filename, FileMode.Create, FileAccess.Write);
-                s = new StreamWriter(fs, Encoding.UTF8);
-
-                s.WriteLine(dateTime);
-                // Written even when the serial is empty.
-                s.WriteLine("Module:" + serialNumber);
-
-                for (int j = 0; j < lines.Length; j++)
+                try
                 {
-                    s.WriteLine(lines[j]);
+                    s = new StreamWriter(fs, Encoding.UTF8);
+
+                    s.WriteLine(dateTime);
+                    // Written even when the serial is empty.
+                    s.WriteLine("Module:" + serialNumber);
+
+                    for (int j = 0; j < lines.Length; j++)
+                    {
+                        s.WriteLine(lines[j]);
+                    }
+                    s.Flush();
                 }
-                s.Flush();
-                fs.Close();
+                finally
+                {
+                    fs.Close();
+                }
             }
         }
 

@@ -395,15 +395,19 @@ namespace RalvaRio
                 bool success = false;
 
                 success = wrapper.I2C_Master_Read(0xA0, 26, ref ReadBuff);
-                // Saves bit 0x10 and bit 0x40 of byte 26 before they are changed, so
-                // btn_exitTest_Click can put them back.
-                forceLowPwr = ((ReadBuff[0] & 16) == 16);
-                LowPwr = ((ReadBuff[0] & 64) == 64);
-                // Sets bit 0x40 and clears bit 0x10. For example, a byte of 0x10 is written back
-                // as 0x40.
-                ReadBuff[0] |= 0x40;
-                ReadBuff[0] &= 0xEF;
-                success = this.wrapper.I2C_Master_Write(0xA0, 26, ReadBuff[0]);
+                // Only a byte that was read is saved and changed; a failed read writes nothing.
+                if (success)
+                {
+                    // Saves bit 0x10 and bit 0x40 of byte 26 before they are changed, so
+                    // btn_exitTest_Click can put them back.
+                    forceLowPwr = ((ReadBuff[0] & 16) == 16);
+                    LowPwr = ((ReadBuff[0] & 64) == 64);
+                    // Sets bit 0x40 and clears bit 0x10. For example, a byte of 0x10 is written
+                    // back as 0x40.
+                    ReadBuff[0] |= 0x40;
+                    ReadBuff[0] &= 0xEF;
+                    success = this.wrapper.I2C_Master_Write(0xA0, 26, ReadBuff[0]);
+                }
 
 
                 // Gives the module time to act on the write before byte 3 is read.
@@ -945,26 +949,31 @@ namespace RalvaRio
                 logFilePath = sfd.FileName;
 
                 TextRange fulllog = new TextRange(rtb_events.Document.ContentStart, rtb_events.Document.ContentEnd);
-                // A CRLF line break splits into an empty entry between the two characters, so the
-                // file gets blank lines between log lines.
-                string[] lines = fulllog.Text.Split(new char[] { '\r', '\n' });
+                // The event box separates its lines with CRLF, so each line is one entry.
+                string[] lines = fulllog.Text.Split(new string[] { "\r\n" }, StringSplitOptions.None);
 
 
                 // FileMode.Create overwrites an existing file of the same name.
                 logFile = new FileStream(logFilePath, FileMode.Create, FileAccess.Write);
-                logFileWriter = new StreamWriter(logFile, Encoding.UTF8);
-
-                logFileWriter.WriteLine(log);
-                logFileWriter.WriteLine("Module:" + SerialNumber);
-
-                for (int i = 0; i < lines.Length; i++)
+                try
                 {
-                    logFileWriter.WriteLine(lines[i]);
-                }
+                    logFileWriter = new StreamWriter(logFile, Encoding.UTF8);
 
-                logFileWriter.Flush();
-                // Closing the stream also releases the writer that was flushed above.
-                logFile.Close();
+                    logFileWriter.WriteLine(log);
+                    logFileWriter.WriteLine("Module:" + SerialNumber);
+
+                    for (int i = 0; i < lines.Length; i++)
+                    {
+                        logFileWriter.WriteLine(lines[i]);
+                    }
+
+                    logFileWriter.Flush();
+                }
+                finally
+                {
+                    // Closing the stream also releases the writer that was flushed above.
+                    logFile.Close();
+                }
             }
         }
 

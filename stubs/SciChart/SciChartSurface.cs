@@ -64,15 +64,7 @@ namespace SciChart.Charting.Visuals
 
 namespace SciChart.Charting.Visuals.Annotations
 {
-    /// <summary>An annotation stands once on its surface: adding it again leaves it where it is.</summary>
-    public class AnnotationCollection : ObservableCollection<AnnotationBase>
-    {
-        protected override void InsertItem(int index, AnnotationBase item)
-        {
-            if (!Contains(item))
-                base.InsertItem(index, item);
-        }
-    }
+    public class AnnotationCollection : ObservableCollection<AnnotationBase> { }
 
     public abstract class AnnotationBase
     {
