@@ -153,6 +153,8 @@ namespace RalvaRio
                     }
 
                     devId = 1;
+                    b_connect.Content = "Connect";
+                    isConnected = false;
                     cnt_tabSFP.Visibility = Visibility.Collapsed;
                     memory_tabSFP.Visibility = Visibility.Collapsed;
                     cnt_tabOSFP.Visibility = Visibility.Collapsed;
@@ -221,6 +223,8 @@ namespace RalvaRio
                     }
 
                     devId = 2;
+                    b_connect.Content = "Connect";
+                    isConnected = false;
                     cnt_tabSFP.Visibility = Visibility.Visible;
                     memory_tabSFP.Visibility = Visibility.Visible;
                     cnt_tabOSFP.Visibility = Visibility.Collapsed;
@@ -278,6 +282,8 @@ namespace RalvaRio
                     }
 
                     devId = 3;
+                    b_connect.Content = "Connect";
+                    isConnected = false;
                     cnt_tabSFP.Visibility = Visibility.Collapsed;
                     memory_tabSFP.Visibility = Visibility.Collapsed;
                     func_tabSFP.Visibility = Visibility.Collapsed;
@@ -349,6 +355,8 @@ namespace RalvaRio
                     }
 
                     devId = 4;
+                    b_connect.Content = "Connect";
+                    isConnected = false;
                     cnt_tabSFP.Visibility = Visibility.Collapsed;
                     memory_tabSFP.Visibility = Visibility.Collapsed;
                     cnt_tabOSFP.Visibility = Visibility.Collapsed;
