@@ -62,8 +62,6 @@ namespace RalvaRio
 
 
                     devId = 0;
-                    b_connect.Content = "Connect";
-                    isConnected = false;
                     cnt_tabSFP.Visibility = Visibility.Collapsed;
                     cnt_tabOSFP.Visibility = Visibility.Collapsed;
                     cnt_tabSFPDD.Visibility = Visibility.Collapsed;
@@ -153,8 +151,6 @@ namespace RalvaRio
                     }
 
                     devId = 1;
-                    b_connect.Content = "Connect";
-                    isConnected = false;
                     cnt_tabSFP.Visibility = Visibility.Collapsed;
                     memory_tabSFP.Visibility = Visibility.Collapsed;
                     cnt_tabOSFP.Visibility = Visibility.Collapsed;
@@ -223,8 +219,6 @@ namespace RalvaRio
                     }
 
                     devId = 2;
-                    b_connect.Content = "Connect";
-                    isConnected = false;
                     cnt_tabSFP.Visibility = Visibility.Visible;
                     memory_tabSFP.Visibility = Visibility.Visible;
                     cnt_tabOSFP.Visibility = Visibility.Collapsed;
@@ -282,8 +276,6 @@ namespace RalvaRio
                     }
 
                     devId = 3;
-                    b_connect.Content = "Connect";
-                    isConnected = false;
                     cnt_tabSFP.Visibility = Visibility.Collapsed;
                     memory_tabSFP.Visibility = Visibility.Collapsed;
                     func_tabSFP.Visibility = Visibility.Collapsed;
@@ -355,8 +347,6 @@ namespace RalvaRio
                     }
 
                     devId = 4;
-                    b_connect.Content = "Connect";
-                    isConnected = false;
                     cnt_tabSFP.Visibility = Visibility.Collapsed;
                     memory_tabSFP.Visibility = Visibility.Collapsed;
                     cnt_tabOSFP.Visibility = Visibility.Collapsed;
@@ -414,7 +404,10 @@ namespace RalvaRio
                     break;
             }
 
-            // Every type change returns the view to the first tab.
+            // Every type change gets a new, unconnected wrapper, so the window shows it as not
+            // connected, and returns the view to the first tab.
+            b_connect.Content = "Connect";
+            isConnected = false;
             tabcntrl.SelectedIndex = 0;
         }
         /// <summary>
